@@ -312,8 +312,8 @@ namespace Infragistics.Windows.DataPresenter
                     {
                         maintainBindings = true;
                     }
-                    else if (this.FieldLayout.LayoutPropertyDescriptorProvider.HasPropertyDescriptorFor(this) == false &&
-                        this.SummaryResultCollection.HasSummaryDependentOn(this, false))
+                    else if (FieldLayout.LayoutPropertyDescriptorProvider.HasPropertyDescriptorFor(this) == false &&
+                        SummaryResultCollection.HasSummaryDependentOn(this, false))
                     {
                         maintainBindings = true;
                     }
