@@ -1,4 +1,3 @@
-using MainDataClass;
 using MoreFoundClass.Data;
 using System;
 using System.Linq;
@@ -23,7 +22,7 @@ namespace GalvoLio
             for (int i = 1; i < 65536; i++)
             {
                 string name = "新建分组" + i.ToString();
-                if (!MainData.AllGroupHash.ContainsKey(name))
+                if (!MainDataClass.MainData.AllGroupHash.ContainsKey(name))
                     return name;
             }
             return null;
@@ -79,23 +78,23 @@ namespace GalvoLio
             string name = this.GroupName.Text.Trim();
             if (this.CurrentGroup == null)
             {
-                if (MainData.AllGroupHash.ContainsKey(name))
+                if (MainDataClass.MainData.AllGroupHash.ContainsKey(name))
                 {
                     new CustomMessageBoxSure("分组已经存在!", this).ShowDialog();
                     return;
                 }
                 var group = new HttpGroup(this.GroupName.Text.Trim(), GroupType.Custom);
-                MainData.AddGroup(group);
+                MainDataClass.MainData.AddGroup(group);
                 // The new group becomes the current one.
-                MainData.CurrentHttpGroup = group;
+                MainDataClass.MainData.CurrentHttpGroup = group;
             }
             else
             {
-                if (MainData.AllGroupHash.ContainsKey(name))
+                if (MainDataClass.MainData.AllGroupHash.ContainsKey(name))
                 {
                     // Keeping the group's own name is allowed and closes the dialog with no
                     // change.
-                    if (!MainData.AllGroupHash[name].Equals(this.CurrentGroup))
+                    if (!MainDataClass.MainData.AllGroupHash[name].Equals(this.CurrentGroup))
                     {
                         new CustomMessageBoxSure("分组已经存在!", this).ShowDialog();
                         return;

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using MoreFoundClass.Collection;
 using MoreFoundClass.Communication;
 using MoreFoundClass.Data;
-using MoreFoundClass.Data.CustomizeEventArgs;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using MoreFoundClass.WindowEffect;
 using System.Windows;
 
 namespace GalvoLio

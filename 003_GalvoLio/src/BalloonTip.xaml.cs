@@ -1,7 +1,6 @@
 using System.Windows;
 using GalvoLio;
-using GalvoLioClass.Data;
-using GalvoLioClass.Net;
+using MoreFoundClass.Data;
 using System;
 using System.Windows.Input;
 using System.Windows.Threading;

@@ -1,4 +1,3 @@
-using MainDataClass;
 using MoreFoundClass.Data;
 using System;
 using System.Windows;

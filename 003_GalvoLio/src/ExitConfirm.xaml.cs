@@ -1,24 +1,8 @@
-using InfragisticsWPF3.Controls.Primitives;
 using MoreFoundClass;
 using MoreFoundClass.Data;
-using MoreFoundWCFControl;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.ComponentModel.Composition.Hosting;
-using System.ComponentModel.Composition;
-using MoreFoundInterface;
-using MoreFound.plugins.VideoListPage.View;
-using MoreFound.AddWindow;
-using MoreFound.TipWindow;
-using MoreFound.plugins.VideoListPage;
-using MoreFound.plugins.DownloadListPage;
-using MoreFound.UserControlMy;
-using MoreFoundPlugins;
-using MoreFound.plugins.DownloadListPage.View;
-using MoreFoundClass.Net.Page;
-using MoreFound.OperationMore;
-using MoreFound.plugins;
 
 namespace GalvoLio {
     /// <summary>

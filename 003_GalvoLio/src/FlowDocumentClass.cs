@@ -100,7 +100,7 @@ namespace GalvoLio
                 // EndIndex is inclusive, so StartIndex 3 and EndIndex 5 give a length of 3.
                 string segment = textNode.Text.Substring(match.StartIndex, match.EndIndex - match.StartIndex + 1);
 
-                if(match.MatchType == MoreFoundClass.Analyst.MatchType.Key)
+                if(match.MatchType == MoreFoundClass.Analyst.MatchType.Keyword)
                 {
                     Run keywordRun = new Run(segment);
                     keywordRun.Style = KeywordStyle;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using MoreFoundClass.Net;
 using MoreFound.Settings;
 
 namespace GalvoLio

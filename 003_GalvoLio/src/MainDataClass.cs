@@ -10,7 +10,6 @@ using Infragistics.Windows.DataPresenter;
 using System.Windows.Controls;
 using GalvoLio.SubTitle;
 using System.Windows.Media;
-using MoreFoundClass.Net;
 using pelvatia.sys;
 using Infragistics.Windows.DataPresenter.Events;
 using System.Diagnostics;

@@ -15,8 +15,8 @@ namespace GalvoLio
     using System.Windows.Media.Animation;
     using System.Windows.Threading;
     using Infragistics.Windows.DataPresenter;
-    using Hardcodet.Wpf.TaskbarNotification;
-    using GalvoLioClass.Data;
+    using H.NotifyIcon;
+    using MoreFoundClass.Data;
 
     /// <summary>
     /// MainWindow.xaml 的交互逻辑

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using GalvoLio.Properties;
-using GalvoLioClass.Data;
+using MoreFoundClass.Data;
 
 namespace GalvoLio
 {

@@ -1,4 +1,3 @@
-using MoreFound.plugins.VideoListPage.View;
 using System.Windows;
 using System.Windows.Input;
 

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
-using GalvoLioClass.Data;
+using MoreFoundClass.Data;
 
 namespace GalvoLio.SubTitle
 {

@@ -1,7 +1,7 @@
 using System.Xml;
 using System.Xml.Serialization;
 using System.Windows.Media;
-using GalvoLioClass.Data;
+using MoreFoundClass.Data;
 
 namespace GalvoLio.SubTitle
 {

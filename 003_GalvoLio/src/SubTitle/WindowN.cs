@@ -10,7 +10,6 @@ using System.Windows.Media.Effects;
 using MoreFoundClass.Data;
 using MoreFoundClass.Analyst;
 using System.Windows.Interop;
-using MoreFound.MainDataClass;
 using System.Diagnostics;
 
 namespace GalvoLio.SubTitle
@@ -434,7 +433,7 @@ namespace GalvoLio.SubTitle
                     //有些更新内容会被智能代理处理到，以[开头，也会影响查看原始网页
                     //替换一下在显示于界面
                     ht.Text = ClearEnter(ht.Text);
-                    TrieMatch[] matches = MainData.KeywordTrie.MatchAll(ht.Text);
+                    TrieMatch[] matches = MainDataClass.MainData.KeywordTrie.MatchAll(ht.Text);
                     foreach (var m in matches)
                     {
                         Run run = new Run();

@@ -14,7 +14,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
 using MoreFoundClass.Data;
-using MainDataClass;
 using MoreFoundClass;
 using MoreFoundClass.Analyst;
 namespace GalvoLio.SubTitle
@@ -555,9 +554,9 @@ namespace GalvoLio.SubTitle
                 if (item.IsSystem)
                 {
                     SystemMessage sm = item.MetaData as SystemMessage;
-                    // A system message whose ReadState is UnRead is never built. UI_MouseDown sets
-                    // UnRead after a click, which keeps that message off the strip from then on.
-                    if (sm.ReadState == ReadState.UnRead)
+                    // A system message whose ReadState is Unread is never built. UI_MouseDown sets
+                    // Unread after a click, which keeps that message off the strip from then on.
+                    if (sm.ReadState == ReadState.Unread)
                     {
                         return null;
                     }
@@ -573,7 +572,7 @@ namespace GalvoLio.SubTitle
                     // line in the strip.
                     obj.Text = ClearEnter(obj.Text);
                    
-                    var ms=MainData.KeywordTrie.MatchAll(obj.Text);
+                    var ms=MainDataClass.MainData.KeywordTrie.MatchAll(obj.Text);
 
                     foreach (var info in ms)
                     {
@@ -582,7 +581,7 @@ namespace GalvoLio.SubTitle
                         // KeyWord matches are recoloured; other match segments keep the inherited
                         // foreground.
                         run.Text = obj.Text.Substring(info.StartIndex, info.EndIndex - info.StartIndex + 1);
-                        if (info.MatchType ==  MatchType.KeyWord)
+                        if (info.MatchType ==  MatchType.Keyword)
                         {
                             run.Foreground = ThemeProvider.CurrentTheme.KeyWordBrush;
                         }
@@ -679,7 +678,7 @@ namespace GalvoLio.SubTitle
                     else
                     {
                         SystemMessage sm = dataItem.MetaData as SystemMessage;
-                        sm.ReadState = MoreFoundClass.Data.ReadState.UnRead;
+                        sm.ReadState = MoreFoundClass.Data.ReadState.Unread;
                     }
                     e.Handled = true;
                 }
