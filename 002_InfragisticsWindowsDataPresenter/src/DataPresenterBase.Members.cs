@@ -352,6 +352,20 @@ namespace Infragistics.Windows.DataPresenter
 			this.InvalidateMeasure();
 		}
 
+		// The template's record list shows the records; it is found once the template is applied.
+		internal void VerifyContentSiteGrid()
+		{
+			_rootRecordListControl = this.GetTemplateChild(RecordListControl.PartName) as RecordListControl;
+			this.InvalidateRecordList();
+		}
+
+		// Records were reloaded or expanded/collapsed: the record list is rebuilt.
+		internal void InvalidateRecordList()
+		{
+			if (_rootRecordListControl != null)
+				_rootRecordListControl.InvalidateRecords();
+		}
+
 		internal void ClearUndoHistory()
 		{
 			if (_history != null)
@@ -365,7 +379,6 @@ namespace Infragistics.Windows.DataPresenter
 		internal void ProcessRecordWithPendingFilterHelper(DataRecord record) { }
 		internal void ResetAllRecordsAutoSizeMaxDepth() { }
 		internal void UpdateScrollBarVisibility() { }
-		internal void VerifyContentSiteGrid() { }
 		internal void VerifyGroupByAreaLocation() { }
 		private void OnIsFocusWithinChanged(bool isFocusWithin) { }
 		private void OnUnloaded(object sender, RoutedEventArgs e) { }

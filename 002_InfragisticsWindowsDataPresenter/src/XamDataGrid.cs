@@ -1,3 +1,5 @@
+using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://infragistics.com/DataPresenter", "Infragistics.Windows.DataPresenter")]
@@ -9,5 +11,10 @@ namespace Infragistics.Windows.DataPresenter
 	/// </summary>
 	public class XamDataGrid : DataPresenterBase
 	{
+		static XamDataGrid()
+		{
+			// With no theme resources the grid's template is the plain record list.
+			Control.TemplateProperty.OverrideMetadata(typeof(XamDataGrid), new FrameworkPropertyMetadata(RecordListControl.DataPresenterTemplate));
+		}
 	}
 }

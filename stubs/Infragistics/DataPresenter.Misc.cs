@@ -1,12 +1,16 @@
 // Stand-in for the rest of the data presenter library that 002/003 reach: record/cell presenters and panels
-// (plain elements, no templates), view, group-by area, field chooser, filters, helpers, enums and interfaces.
+// (plain elements built in code: the grid lists its records as rows of field values), view, group-by area,
+// field chooser, filters, helpers, enums and interfaces.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
 using Infragistics.Windows.Commands;
 
 namespace Infragistics.Windows.DataPresenter
@@ -68,10 +72,101 @@ namespace Infragistics.Windows.DataPresenter
 				newRecord.PropertyChanged += OnRecordNotifyPropertyChanged;
 				newRecord.AssociatedRecordPresenter = this;
 			}
+			BuildRow(newRecord);
 		}
 
 		void OnRecordNotifyPropertyChanged(object sender, PropertyChangedEventArgs e) { OnRecordPropertyChanged(e); }
-		protected virtual void OnRecordPropertyChanged(PropertyChangedEventArgs e) { }
+
+		protected virtual void OnRecordPropertyChanged(PropertyChangedEventArgs e)
+		{
+			if (CheckAccess()) UpdateRow();
+			else Dispatcher.BeginInvoke(new Action(UpdateRow));
+		}
+
+		// The plain row: an expander glyph, then the record's field values side by side.
+		Border _row;
+		TextBlock _expander;
+		bool _narrowOnUp;
+
+		protected override int VisualChildrenCount { get { return _row != null ? 1 : base.VisualChildrenCount; } }
+		protected override Visual GetVisualChild(int index) { return _row ?? base.GetVisualChild(index); }
+
+		void BuildRow(Record record)
+		{
+			if (_row != null) RemoveVisualChild(_row);
+			_row = null;
+			if (record != null)
+			{
+				StackPanel cells = new StackPanel { Orientation = Orientation.Horizontal };
+				cells.Children.Add(_expander = new TextBlock { Width = 14 });
+				DataRecord dr = record as DataRecord;
+				if (dr != null && dr.FieldLayout != null)
+					foreach (Field f in dr.FieldLayout.Fields)
+					{
+						if (f.IsExpandableResolved) continue;
+						TextBlock cell = new TextBlock { Margin = new Thickness(0, 0, 8, 0) };
+						cell.SetBinding(TextBlock.TextProperty, new Binding(f.Name) { Source = dr.DataItem, Mode = BindingMode.OneWay, Converter = f.Converter });
+						cells.Children.Add(cell);
+					}
+				AddVisualChild(_row = new Border { Child = cells, BorderThickness = new Thickness(1), Padding = new Thickness(2, 1, 2, 1) });
+				UpdateRow();
+			}
+			InvalidateMeasure();
+		}
+
+		internal void UpdateRow()
+		{
+			Record r = Record;
+			if (_row == null || r == null) return;
+			_expander.Text = r.HasChildren ? (r.IsExpanded ? "-" : "+") : null;
+			_row.Background = r.IsSelected ? SystemColors.HighlightBrush : Brushes.Transparent;
+			_row.BorderBrush = r.IsActive ? Brushes.Gray : null;
+			SetValue(ForegroundProperty, r.IsSelected ? SystemColors.HighlightTextBrush : DependencyProperty.UnsetValue);
+		}
+
+		// Makes the record active and selected: alone, added to/removed from the selection (toggle),
+		// or within the selection it is already in (keepSelection).
+		void Select(bool toggle, bool keepSelection)
+		{
+			Record r = Record;
+			DataPresenterBase dp = r == null ? null : r.DataPresenter;
+			if (dp == null) return;
+			SelectedRecordCollection selected = dp.SelectedItems.Records;
+			if (toggle) r.IsSelected = !r.IsSelected;
+			else if (!r.IsSelected || (!keepSelection && selected.Count > 1))
+			{
+				selected.Clear();
+				r.IsSelected = true;
+			}
+			r.IsActive = true;
+		}
+
+		// A press keeps a multiple selection it falls in (so it can be dragged); the release narrows it.
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonDown(e);
+			Record r = Record;
+			if (r == null) return;
+			if (r.HasChildren && (e.OriginalSource == _expander ? e.ClickCount == 1 : e.ClickCount == 2))
+				r.IsExpanded = !r.IsExpanded;
+			bool toggle = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+			_narrowOnUp = !toggle;
+			Select(toggle, true);
+		}
+
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+		{
+			base.OnMouseLeftButtonUp(e);
+			if (_narrowOnUp) Select(false, false);
+			_narrowOnUp = false;
+		}
+
+		protected override void OnMouseRightButtonDown(MouseButtonEventArgs e)
+		{
+			base.OnMouseRightButtonDown(e);
+			Select(false, true);
+		}
+
 		internal virtual ControlTemplate GetDefaultTemplateProperty(DependencyProperty templateProperty) { return null; }
 		internal virtual DataTemplate GetRecordContentAreaTemplate(FieldLayoutTemplateGenerator generator) { return null; }
 		internal virtual Record GetRecordForMeasure() { return Record; }
@@ -112,9 +207,62 @@ namespace Infragistics.Windows.DataPresenter
 		internal static object CoerceCellClip(DependencyObject target, object value) { return value; }
 	}
 
+	// Lists the presenter's records one under another: each record, then the records of an expanded one
+	// indented beneath it (an ExpandableFieldRecord's own records stand directly under its parent record).
 	public class RecordListControl : ItemsControl
 	{
+		internal const string PartName = "PART_RecordListControl";
+		internal static readonly ControlTemplate DataPresenterTemplate = CreateDataPresenterTemplate();
+		bool _pending;
+
 		internal IScrollInfo ScrollInfo { get { return null; } }
+
+		static ControlTemplate CreateDataPresenterTemplate()
+		{
+			FrameworkElementFactory viewer = new FrameworkElementFactory(typeof(ScrollViewer));
+			viewer.SetValue(FocusableProperty, false);
+			viewer.SetValue(AllowDropProperty, true);
+			viewer.SetValue(ScrollViewer.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
+			viewer.AppendChild(new FrameworkElementFactory(typeof(RecordListControl), PartName));
+			return new ControlTemplate(typeof(DataPresenterBase)) { VisualTree = viewer };
+		}
+
+		internal void InvalidateRecords()
+		{
+			if (_pending) return;
+			_pending = true;
+			Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(Rebuild));
+		}
+
+		void Rebuild()
+		{
+			try
+			{
+				Items.Clear();
+				DataPresenterBase dp = TemplatedParent as DataPresenterBase;
+				if (dp != null) Add(dp.Records, 0);
+			}
+			finally { _pending = false; }
+		}
+
+		void Add(IEnumerable<Record> records, int level)
+		{
+			foreach (Record r in records)
+			{
+				if (r is ExpandableFieldRecord)
+				{
+					Add(r.ChildRecordsInternal, level);
+					continue;
+				}
+				RecordPresenter rp = r.AssociatedRecordPresenter ?? r.CreateRecordPresenter();
+				if (rp == null) continue;
+				rp.Record = r;
+				rp.Margin = new Thickness(16 * level, 0, 0, 0);
+				rp.UpdateRow();
+				Items.Add(rp);
+				if (r.IsExpanded && r.HasChildren) Add(r.ChildRecordsInternal, level + 1);
+			}
+		}
 	}
 
 	public class ViewBase

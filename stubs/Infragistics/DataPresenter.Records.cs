@@ -53,7 +53,13 @@ namespace Infragistics.Windows.DataPresenter
 		public bool IsExpanded
 		{
 			get { return _isExpanded; }
-			set { if (_isExpanded != value) { _isExpanded = value; RaisePropertyChangedEvent("IsExpanded"); } }
+			set
+			{
+				if (_isExpanded == value) return;
+				_isExpanded = value;
+				RaisePropertyChangedEvent("IsExpanded");
+				if (DataPresenter != null) DataPresenter.InvalidateRecordList();
+			}
 		}
 
 		public bool IsSelected
@@ -317,6 +323,7 @@ namespace Infragistics.Windows.DataPresenter
 					r.IsSelected = false;
 				}
 			foreach (DataRecord r in added) r.FireInitializeRecord(false);
+			if (DataPresenter != null) DataPresenter.InvalidateRecordList();
 		}
 
 		internal RecordManager.SortGroupVersionTracker TrackSortGroupVersionNumberChanges(FieldLayout layout) { return null; }
