@@ -39,5 +39,13 @@ namespace MoreFoundClass.Communication
         public string Title { get; set; }
 
         public Uri Url { get; set; }
+
+        /// <summary>
+        /// 地址栏自动完成按此文本匹配和显示
+        /// </summary>
+        public override string ToString()
+        {
+            return Url.AbsoluteUri;
+        }
     }
 }
