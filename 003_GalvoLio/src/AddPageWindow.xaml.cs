@@ -61,7 +61,7 @@ namespace GalvoLio
         /// <summary>
         /// 批量导入时，选择的浏览器收藏夹或者历史记录
         /// </summary>
-        private BrowserType DefaultBrowser
+        public BrowserType DefaultBrowser
         {
             get
             {

@@ -265,7 +265,7 @@ namespace GalvoLio
         {
             // Defaults are written to the controls, not to SettingNormal directly.
             this.cmbNormalFont.SelectedItem = "宋体";
-            this.cmbNormalTheme.SelectedItem ="橘黄";
+            this.cmbNormalTheme.SelectedItem ="橘色";
             this.sldNormalFontSize.Value = 30.0;
             this.sldNormalOpacity.Value = 1.0;
             this.sldNormalSpeed.Value= 100.0;

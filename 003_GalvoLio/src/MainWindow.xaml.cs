@@ -279,7 +279,8 @@ namespace GalvoLio
             if (CurrentIcon != null)
             {
                 ShowBlankIcon = !ShowBlankIcon;
-                NotifyIcon.Icon = ShowBlankIcon ? CurrentIcon : null;
+                // The tray icon disposes the icon it replaces, so it is given copies.
+                NotifyIcon.Icon = ShowBlankIcon ? (Icon)CurrentIcon.Clone() : null;
             }
             else
             {
@@ -300,7 +301,7 @@ namespace GalvoLio
         {
             dtTrayIcon.IsEnabled = false;
             CurrentTip = null;
-            NotifyIcon.Icon = GalvoLioIcon;
+            NotifyIcon.Icon = (Icon)GalvoLioIcon?.Clone();
         }
 
         #endregion Background Methods for FlashIcon On Task Bar

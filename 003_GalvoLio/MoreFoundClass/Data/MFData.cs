@@ -194,10 +194,11 @@ namespace MoreFoundClass.Data
             return BalloonTips.ToArray().FirstOrDefault(t => t is HtmlNodeText && ((HtmlNodeText)t).Tag == page);
         }
 
-        /// <summary>A page's tip: Text is its title (the keyword of a keyword watch), Href its Url.</summary>
+        /// <summary>A page's tip: Text is its title (the keyword of a keyword watch), Href its Url; a web page's Image is its icon file in the cache.</summary>
         public HtmlTipNode CreateTipNode(HttpPage page)
         {
-            return new HtmlNodeText { TipType = page.IsKeyword ? TipType.ResTip : TipType.HrefTip, Text = page.Title, Href = page.Url, Tag = page };
+            return new HtmlNodeText { TipType = page.IsKeyword ? TipType.ResTip : TipType.HrefTip, Text = page.Title, Href = page.Url, Tag = page,
+                Image = page.IsKeyword ? null : PathAndFileName.GetBasePath(page.Url) + ".ico" };
         }
 
         public HtmlTipNode CreateTipNode(SystemMessage message)

@@ -30,8 +30,8 @@ namespace GalvoLio.SubTitle
         private int index = 0;
 
         /// <summary>
-        /// Only the keys A–Z and 0–9 are mapped, so a shortcut key must be one of them. Their Win32
-        /// virtual-key codes equal the uppercase ASCII codes, for example Key.A maps to 0x41.
+        /// The keys A–Z and 0–9; their Win32 virtual-key codes equal the uppercase ASCII codes, for
+        /// example Key.A maps to 0x41. Other keys go through KeyInterop.
         /// </summary>
         private static Hashtable key2VirtKey = new Hashtable();
 
@@ -135,7 +135,7 @@ namespace GalvoLio.SubTitle
                     new WindowInteropHelper(this).Handle,
                     49138,
                     mode,
-                    (int)key2VirtKey[data.Key]);
+                    (int)(key2VirtKey[data.Key] ?? KeyInterop.VirtualKeyFromKey(data.Key)));
                 if (result == false)
                 {
                     MessageBox.Show("注册快捷键失败!");
@@ -178,7 +178,7 @@ namespace GalvoLio.SubTitle
                     new WindowInteropHelper(this).Handle,
                     49138,
                     mode,
-                    (int)key2VirtKey[data.Key]);
+                    (int)(key2VirtKey[data.Key] ?? KeyInterop.VirtualKeyFromKey(data.Key)));
             }
         }
 

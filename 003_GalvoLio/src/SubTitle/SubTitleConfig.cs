@@ -185,6 +185,8 @@ namespace GalvoLio.SubTitle
             // Bottom-right corner: a 1920x1040 work area gives Left 1620 and Top 1005.
             SmallMode.Top = SystemParameters.WorkArea.Height -35;
             SmallMode.Left = SystemParameters.WorkArea.Width - 300;
+            SmallMode.Width = 300;
+            SmallMode.Height = 35;
         }
 
         private void InitAccelerater()
