@@ -330,7 +330,6 @@ namespace Infragistics.Windows.DataPresenter
 
 		public DataRecord Record { get; private set; }
 		public Field Field { get; private set; }
-		public FieldLayout FieldLayout { get { return Field.Owner; } }
 		public virtual bool IsUnbound { get { return false; } }
 		public object Value { get { return Record.GetCellValue(Field, false); } set { Record.SetCellValue(Field, value); } }
 		public object ConvertedValue { get { return Record.GetCellValue(Field, true); } }

@@ -15,18 +15,18 @@ using Infragistics.Windows.Commands;
 
 namespace Infragistics.Windows.DataPresenter
 {
-	public enum FieldAutoSizeOptions { None }
-	public enum FieldAutoSizeScope { Default }
-	public enum FixedFieldLocation { Scrollable }
+	public enum FieldAutoSizeOptions { }
+	public enum FieldAutoSizeScope { }
+	public enum FixedFieldLocation { }
 	public enum ItemSizeType { Explicit, AutoMode, ExplicitAutoSize }
-	public enum CellContentAlignment { Default }
+	public enum CellContentAlignment { }
 	public enum CellContainerGenerationMode { Recycle }
-	public enum CellClickAction { Default }
+	public enum CellClickAction { }
 	public enum CellValueType { Raw, Converted, EditAsType }
 	public enum DataSourceResetBehavior { ReuseRecordsViaEnumerator }
 	public enum RecordLoadMode { LoadOnDemand }
 	public enum ScrollingMode { Immediate }
-	public enum FilterOperandUIType { Default }
+	public enum FilterOperandUIType { }
 	public enum BindingRetentionMode { AutoRelease, Retain }
 	public enum GroupByAreaLocation { AboveDataArea }
 	public enum GroupByAreaMode { Default }
@@ -188,7 +188,6 @@ namespace Infragistics.Windows.DataPresenter
 
 	public class CellValuePresenter : Control
 	{
-		public Field Field { get; set; }
 		internal static CellValuePresenter FromRecordAndField(DataRecord record, Field field) { return null; }
 		internal static void SyncValueWithCellValue(DataRecord record, Field field) { }
 		internal void SetValueInternal(object value, bool addToUndo) { }
