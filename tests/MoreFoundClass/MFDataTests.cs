@@ -183,6 +183,20 @@ namespace Tests.MoreFoundClassTests
         }
 
         [Fact]
+        public void UrlAndTextRulesOfAddingPages()
+        {
+            Assert.Equal("http://www.example.com/a", CommonMethod.GetUriFromUrl(" www.example.com/a ").AbsoluteUri);
+            Assert.Null(CommonMethod.GetUriFromUrl(" "));
+            Assert.Null(CommonMethod.GetUriFromUrl("http://"));
+            Assert.True(CommonMethod.UrlCompare("HTTP://Example.com/A/", "example.com/a"));
+            Assert.False(CommonMethod.UrlCompare("example.com/a", "example.com/b"));
+            Assert.False(CommonMethod.UrlCompare(null, "example.com"));
+            Assert.Equal(6, CommonMethod.GetTextLength("ab天气"));
+            DateTime time = new DateTime(2026, 1, 2, 3, 4, 5);
+            Assert.Equal(time, CommonMethod.SecondsToDateTime(CommonMethod.DateTimeToSeconds(time.ToString())));
+        }
+
+        [Fact]
         public void MessagesAndRecommendationsComeFromTheServer()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
