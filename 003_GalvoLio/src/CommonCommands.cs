@@ -27,7 +27,6 @@ namespace GalvoLio
         public static CommonCommands Instance { get { return _instance; } }
 
         private static readonly Regex HtmlToken = new Regex(@"(<script.*?</script>|<style.*?</style>|<!--.*?-->|<[^>]*>)|([^<]+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        private static readonly Regex MetaCharset = new Regex(@"charset\s*=\s*[""']?([\w-]+)", RegexOptions.IgnoreCase);
         private static readonly Regex HeadTag = new Regex(@"<head[^>]*>", RegexOptions.IgnoreCase);
 
         private static MFData MainData { get { return MainDataClass.MainData; } }
@@ -594,22 +593,8 @@ namespace GalvoLio
 
         private static string Download(HttpPage page)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(page.Url);
-            request.Timeout = 30000;
-            if (page.HttpLogin != null && page.HttpLogin.LoginCollection != null)
-                request.CookieContainer = WebBrowserLoginSimulate.login(page.HttpLogin.LoginCollection);
-            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-            using (MemoryStream memory = new MemoryStream())
-            {
-                response.GetResponseStream().CopyTo(memory);
-                byte[] body = memory.ToArray();
-                Match header = MetaCharset.Match(response.ContentType ?? "");
-                Match meta = MetaCharset.Match(Encoding.ASCII.GetString(body, 0, Math.Min(body.Length, 2048)));
-                Encoding encoding = Encoding.UTF8;
-                try { encoding = Encoding.GetEncoding(header.Success ? header.Groups[1].Value : meta.Success ? meta.Groups[1].Value : "utf-8"); }
-                catch (ArgumentException) { }
-                return encoding.GetString(body);
-            }
+            Uri address;
+            return BackGroundTasksPool.Download(page, out address);
         }
 
         #endregion

@@ -103,31 +103,38 @@ namespace MoreFoundClass.Data
             }
         }
 
-        static HtmlNodeText[] Fetch(HttpPage page)
+        /// <summary>
+        /// The page's HTML in its charset, after logging in with its HttpLogin where it has one;
+        /// address is where the page was found.
+        /// </summary>
+        public static string Download(HttpPage page, out Uri address)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(page.Url);
             request.Timeout = 30000;
             request.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.1)";
             if (page.HttpLogin != null && page.HttpLogin.LoginCollection != null)
                 request.CookieContainer = WebBrowserLoginSimulate.login(page.HttpLogin.LoginCollection);
-            byte[] body;
-            string charset;
-            Uri address;
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             using (MemoryStream memory = new MemoryStream())
             {
                 response.GetResponseStream().CopyTo(memory);
-                body = memory.ToArray();
+                byte[] body = memory.ToArray();
                 address = response.ResponseUri;
                 Match header = MetaCharset.Match(response.ContentType ?? "");
                 Match meta = MetaCharset.Match(Encoding.ASCII.GetString(body, 0, Math.Min(body.Length, 2048)));
-                charset = header.Success ? header.Groups[1].Value : meta.Success ? meta.Groups[1].Value : "utf-8";
+                Encoding encoding = Encoding.UTF8;
+                try { encoding = Encoding.GetEncoding(header.Success ? header.Groups[1].Value : meta.Success ? meta.Groups[1].Value : "utf-8"); }
+                catch (ArgumentException) { }
+                return encoding.GetString(body);
             }
-            Encoding encoding;
-            try { encoding = Encoding.GetEncoding(charset); }
-            catch (ArgumentException) { encoding = Encoding.UTF8; }
+        }
+
+        static HtmlNodeText[] Fetch(HttpPage page)
+        {
+            Uri address;
+            string html = Download(page, out address);
             HtmlDocument doc = new HtmlDocument();
-            doc.LoadHtml(encoding.GetString(body));
+            doc.LoadHtml(html);
             HtmlNode title = doc.DocumentNode.SelectSingleNode("//title");
             if (string.IsNullOrEmpty(page.Title) && title != null)
                 page.Title = Clean(title.InnerText);
