@@ -308,8 +308,12 @@ namespace Infragistics.Windows.DataPresenter
 			return null;
 		}
 
+		// A data source set while XAML is still being read waits for the declared field layouts;
+		// XamDataGrid.OnInitialized loads it.
 		internal void InitializeRecordManagerDataSource()
 		{
+			if (!this.IsInitialized)
+				return;
 			_isRecordManagerDataSourceInitialized = true;
 			this.RecordManager.DataSource = (IEnumerable)this.GetValue(DataSourceInternalProperty);
 		}

@@ -16,5 +16,11 @@ namespace Infragistics.Windows.DataPresenter
 			// With no theme resources the grid's template is the plain record list.
 			Control.TemplateProperty.OverrideMetadata(typeof(XamDataGrid), new FrameworkPropertyMetadata(RecordListControl.DataPresenterTemplate));
 		}
+
+		protected override void OnInitialized(System.EventArgs e)
+		{
+			base.OnInitialized(e);
+			this.VerifyRecordManagerDataSource();
+		}
 	}
 }
