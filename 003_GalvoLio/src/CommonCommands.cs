@@ -273,7 +273,7 @@ namespace GalvoLio
 
         private static string LocationFile { get { return PathAndFileName.GetUserPathFile("location.txt"); } }
 
-        /// <summary>Puts the main window where it was last closed, if that is still on the screen.</summary>
+        /// <summary>Puts the main window where it was last closed, if the whole window is still on the screen.</summary>
         public void AppLoadLocationExecute(object sender, ExecutedRoutedEventArgs e)
         {
             try
@@ -283,7 +283,7 @@ namespace GalvoLio
                 Rect rect = Rect.Parse(File.ReadAllText(LocationFile).Trim());
                 Rect screen = new Rect(SystemParameters.VirtualScreenLeft, SystemParameters.VirtualScreenTop,
                     SystemParameters.VirtualScreenWidth, SystemParameters.VirtualScreenHeight);
-                if (rect.IsEmpty || !screen.IntersectsWith(rect))
+                if (rect.IsEmpty || !screen.Contains(rect))
                     return;
                 Window win = MainDataClass.WindowMain;
                 win.Left = rect.Left;

@@ -667,7 +667,7 @@ namespace GalvoLio
             if (MainData.SettingConfig.ShowSimulateAlert)
                 new HttpLoginTip() { Owner = owner }.ShowDialog();
 
-            if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+            if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 url = "http://" + url;
             HttpLogin httplogin = new HttpLogin();
             httplogin.RegisterUrl = url;

@@ -117,7 +117,7 @@ namespace Tests.MoreFoundClassTests
                     }
                     if (req.Url.AbsolutePath == "/search")
                         return "<a href='/r'>" + req.QueryString["q"] + " 搜索结果</a>";
-                    return req.Cookies["s"] == null ? "<p>请登录</p>" : "<html><head><title>Site</title></head><body><script>var x;</script>" + links + "<p>时间 12:00</p></body></html>";
+                    return req.Cookies["s"] == null ? "<p>请登录</p>" : "<html><head><title>Site</title></head><body><script>var x;</script>" + links + "<p>时间 12:00&#xFFFF;&#xD800;</p></body></html>";
                 };
                 CommonMethod.KeywordSearchUrl = site.Url + "search?q={0}";
                 MFData data = Load();
@@ -132,6 +132,7 @@ namespace Tests.MoreFoundClassTests
                 data.HttpPagePropertyChanged += (s, e) => changed.Add(((HttpPage)s).Title + " " + e.PropertyName);
                 HttpPage page = data.CreateDefaultHttpPage(new Uri(site.Url));
                 page.HttpLogin = new HttpLogin { LoginCollection = new WebBrowserLoginData.LoginData { action = site.Url + "login", method = "POST", data = "u=a" } };
+                page.Url = site.Url.Substring("http://".Length);
                 HttpPage gone = data.CreateDefaultHttpPage(new Uri("http://127.0.0.1:" + FreePort() + "/"));
                 data.AddToCurrentGroup(page);
                 data.AddToCurrentGroup(gone);
@@ -142,7 +143,6 @@ namespace Tests.MoreFoundClassTests
                 Assert.Equal(new[] { ReadState.Unread, ReadState.Unread, ReadState.Normal }, new[] { page.ReadState, data.SystemKeyword.Items[0].ReadState, gone.ReadState });
                 Assert.Contains("Site ReadState", changed);
                 Assert.True(File.Exists(PathAndFileName.GetUserPathFile("data.xml")));
-                MFLogWriter.Instance.Flush();
                 Assert.Contains("CheckPage " + gone.Url, File.ReadAllText(MFLogWriter.Instance.FileName));
 
                 applied.Clear();
@@ -174,11 +174,14 @@ namespace Tests.MoreFoundClassTests
             Assert.False(RegularExps.UrlReg("ftp://example.com"));
             Assert.True(RegularExps.UrlReg2("www.example.com/path"));
             Assert.True(RegularExps.UrlReg2("192.168.0.1:81"));
+            Assert.False(RegularExps.UrlReg2("www.example.com:99999"));
+            Assert.False(RegularExps.UrlReg("http://a.com/\n"));
             Assert.False(RegularExps.UrlReg2("example"));
             Assert.True(RegularExps.TextReg("新闻 2024"));
             Assert.False(RegularExps.TextReg("2024-01-01 12:00"));
             Assert.True(RegularExps.KeywordReg("天气预报"));
             Assert.False(RegularExps.KeywordReg(" 天气"));
+            Assert.False(RegularExps.KeywordReg("天气\n"));
             Assert.False(RegularExps.KeywordReg("<script>"));
         }
 

@@ -18,6 +18,8 @@ namespace MoreFoundClass.Data
     {
         const int Period = 5 * 60 * 1000;
         static readonly Regex Blank = new Regex(@"[\s\x00-\x1F]+");
+        // Characters that XML cannot hold: U+FFFE, U+FFFF and surrogates that are not in a pair.
+        static readonly Regex NotXml = new Regex(@"[\uFFFE\uFFFF]|[\uD800-\uDBFF](?![\uDC00-\uDFFF])|(?<![\uD800-\uDBFF])[\uDC00-\uDFFF]");
         static readonly Regex MetaCharset = new Regex(@"charset\s*=\s*[""']?([\w-]+)", RegexOptions.IgnoreCase);
         readonly MFData data;
         Timer timer;
@@ -109,7 +111,7 @@ namespace MoreFoundClass.Data
         /// </summary>
         public static string Download(HttpPage page, out Uri address)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(page.Url);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(CommonMethod.GetUriFromUrl(page.Url));
             request.Timeout = 30000;
             request.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.1)";
             if (page.HttpLogin != null && page.HttpLogin.LoginCollection != null)
@@ -172,7 +174,7 @@ namespace MoreFoundClass.Data
 
         static string Clean(string html)
         {
-            return Blank.Replace(HtmlEntity.DeEntitize(html), " ").Trim();
+            return Blank.Replace(NotXml.Replace(HtmlEntity.DeEntitize(html), ""), " ").Trim();
         }
     }
 }

@@ -13,7 +13,7 @@ namespace MoreFoundClass.Data
         MFLogWriter()
         {
             FileName = PathAndFileName.GetUserPathFile("log.txt");
-            writer = new StreamWriter(new FileStream(FileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), Encoding.UTF8);
+            writer = new StreamWriter(new FileStream(FileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), Encoding.UTF8) { AutoFlush = true };
         }
 
         public static MFLogWriter Instance { get { return instance.Value; } }
