@@ -13,7 +13,6 @@ using System.Windows.Input;
 using Infragistics.Windows.DataPresenter;
 using MoreFoundClass.Analyst;
 using MoreFoundClass.Data;
-using pelvatia.sys;
 
 namespace GalvoLio
 {
@@ -241,20 +240,12 @@ namespace GalvoLio
             Setting.SoundTipsEnabled = false;
         }
 
-        /// <summary>The parameter is the keyword or its watch page; without one, the keyword grid's active row.</summary>
+        /// <summary>The parameter is the keyword's watch page; without one, the keyword grid's active row.</summary>
         public void AppDeleteKeywordExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            object target = e == null ? null : e.Parameter;
-            if (target == null && MainDataClass.WindowMain != null)
-                target = ActivePage(MainDataClass.WindowMain.KeywordGrid);
-            HttpPage page = target as HttpPage;
-            string keyword = page != null ? page.Title : target as string;
-            if (string.IsNullOrEmpty(keyword) || !Confirm("确定删除关键词\"" + keyword + "\"?"))
-                return;
-            if (page != null)
+            HttpPage page = e.Parameter as HttpPage ?? ActivePage(MainDataClass.WindowMain.KeywordGrid);
+            if (page != null && Confirm("确定删除关键词\"" + page.Title + "\"?"))
                 MainData.RemovePage(page);
-            else
-                Setting.Keywords.Remove(keyword);
         }
 
         /// <summary>Opens the link of a keyword-log entry.</summary>
@@ -267,7 +258,6 @@ namespace GalvoLio
 
         public void OpenLogFile(object sender, ExecutedRoutedEventArgs e)
         {
-            MFLogWriter.Instance.Flush();
             MainDataClass.Instance.ExecuteUri(MFLogWriter.Instance.FileName);
         }
 
@@ -346,20 +336,9 @@ namespace GalvoLio
             }
         }
 
-        /// <summary>The target group is the parameter, as the group or its title.</summary>
-        private static HttpGroup TargetGroup(ExecutedRoutedEventArgs e)
-        {
-            if (e == null || e.Parameter == null)
-                return null;
-            HttpGroup group = e.Parameter as HttpGroup;
-            if (group == null)
-                MainData.UserGroupHash.TryGetValue(e.Parameter.ToString(), out group);
-            return group;
-        }
-
         public void HttpCopyToExecute(XamDataGrid grid, ExecutedRoutedEventArgs e)
         {
-            HttpGroup target = TargetGroup(e);
+            HttpGroup target = e.Parameter as HttpGroup;
             if (!IsUserGroup(target))
                 return;
             foreach (HttpPage page in SelectedPages(grid))
@@ -369,7 +348,7 @@ namespace GalvoLio
 
         public void HttpMoveToExecute(XamDataGrid grid, ExecutedRoutedEventArgs e)
         {
-            HttpMoveToExecute(grid, TargetGroup(e));
+            HttpMoveToExecute(grid, e.Parameter as HttpGroup);
         }
 
         /// <summary>Moves the selected pages into the group, out of the user group each was shown in.</summary>
@@ -553,7 +532,7 @@ namespace GalvoLio
             string basePath = PathAndFileName.GetBasePath(page.Url);
             HashSet<string> seen = newest && File.Exists(basePath + ".txt") ? new HashSet<string>(File.ReadAllLines(basePath + ".txt")) : null;
             List<string> texts = new List<string>();
-            string html = HtmlToken.Replace(Download(page), m =>
+            string html = HtmlToken.Replace(BackGroundTasksPool.Download(page, out _), m =>
             {
                 string text = m.Groups[2].Value.Trim();
                 if (!m.Groups[2].Success || text.Length == 0)
@@ -591,12 +570,6 @@ namespace GalvoLio
             return argb != null && argb.Length == 9 ? "#" + argb.Substring(3) : argb;
         }
 
-        private static string Download(HttpPage page)
-        {
-            Uri address;
-            return BackGroundTasksPool.Download(page, out address);
-        }
-
         #endregion
 
         #region groups
@@ -628,12 +601,8 @@ namespace GalvoLio
         /// <summary>Deletes every page of the selected groups.</summary>
         public void HttpGroupRemoveAll(XamDataGrid grid)
         {
-            List<HttpGroup> groups = SelectedGroups(grid);
-            if (groups.Count == 0 || !Confirm("确定删除分组中的所有网页?"))
-                return;
-            foreach (HttpGroup group in groups)
-                foreach (HttpPage page in group.Items.ToArray())
-                    MainData.RemovePage(page);
+            if (SelectedGroups(grid).Count != 0 && Confirm("确定删除分组中的所有网页?"))
+                ForGroupPages(grid, MainData.RemovePage);
         }
 
         private static void ForGroupPages(XamDataGrid grid, Action<HttpPage> action)

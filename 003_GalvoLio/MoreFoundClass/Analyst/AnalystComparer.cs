@@ -7,16 +7,14 @@ namespace MoreFoundClass.Analyst
     /// <summary>A page's text from its last check, to tell the new text of the next one.</summary>
     public class AnalystComparer
     {
-        HashSet<string> known;
-
         /// <summary>Null until the page's first check.</summary>
-        internal HashSet<string> Known { get { return known; } set { known = value; } }
+        internal HashSet<string> Known { get; set; }
 
         /// <summary>The nodes the last check did not have; remembers these nodes for the next.</summary>
         internal HtmlNodeText[] Compare(HtmlNodeText[] nodes)
         {
-            HashSet<string> last = known ?? new HashSet<string>();
-            known = new HashSet<string>(nodes.Select(n => n.Key));
+            HashSet<string> last = Known ?? new HashSet<string>();
+            Known = new HashSet<string>(nodes.Select(n => n.Key));
             return nodes.Where(n => !last.Contains(n.Key)).GroupBy(n => n.Key).Select(g => g.First()).ToArray();
         }
 

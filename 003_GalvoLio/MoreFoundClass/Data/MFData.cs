@@ -42,7 +42,7 @@ namespace MoreFoundClass.Data
             SystemKeyword = new HttpGroup("关键词", GroupType.System);
             AllGroups.Add(SystemAll);
             AllGroups.Add(SystemKeyword);
-            AllGroups.CollectionChanged += (s, e) => { OnPropertyChanged("AllGroupHash"); OnPropertyChanged("UserGroupHash"); };
+            AllGroups.CollectionChanged += (s, e) => OnPropertyChanged("UserGroupHash");
             HttpPages.CollectionChanged += HttpPagesChanged;
             SettingConfig.Keywords.CollectionChanged += KeywordsChanged;
             BackGroundTasksPool = new BackGroundTasksPool(this);

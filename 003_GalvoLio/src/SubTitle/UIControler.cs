@@ -22,7 +22,6 @@ namespace GalvoLio.SubTitle
         private WindowN windowN;
         private WindowS windowS;
         private HotKeyWindow hotKeyWindow;
-        private Logger logger;
 
         public SystemMessages SystemMessages
         {
@@ -56,8 +55,7 @@ namespace GalvoLio.SubTitle
         /// </summary>
         public void Start()
         {
-            logger = new MyLogger(PathAndFileName.GetUserPathFile("Log") + Path.DirectorySeparatorChar, "SubTitle");
-            LoggerMgr.Instance.AddLogger(logger);
+            LoggerMgr.Instance.AddLogger(new MyLogger(PathAndFileName.GetUserPathFile("Log") + Path.DirectorySeparatorChar, "SubTitle"));
             windowN = new WindowN();
             windowS = new WindowS();
             hotKeyWindow = new HotKeyWindow(SubTitleConfig.Instance.Accelerater);
