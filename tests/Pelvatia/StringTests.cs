@@ -18,6 +18,7 @@ namespace Tests.Pelvatia
 			Assert.Equal("a b c", _string.jsNewlineFilter("a\r\nb\nc"));
 			Assert.Equal("&lt;a&nbsp;href=&quot;x&quot;&gt;&amp;&#39;", _string.html("<a href=\"x\">&'"));
 			Assert.Equal(@"a\.b\(c\)\*", _string.toRegex("a.b(c)*"));
+			Assert.Equal(@"C:\\d\.txt", _string.toRegex(@"C:\d.txt"));
 			Assert.Null(_string.html(null));
 			Assert.Equal(string.Empty, _string.jsSingleQuote(string.Empty));
 		}
@@ -79,6 +80,8 @@ namespace Tests.Pelvatia
 			ulong[] value = { 0x0FEDCBA987654321UL, 0x0123456789ABCDEFUL, 0xFFUL };
 			string text = _string.char64ToString(value);
 			Assert.Equal(value, _string.toChar64(text));
+			Assert.Equal(new[] { 1UL, 1UL }, _string.toChar64(_string.Char64ToString(1UL, 1UL)));
+			Assert.Equal(new[] { 1UL, 1UL }, _string.toChar64(_string.char64ToString(new[] { 1UL, 1UL })));
 			Assert.Empty(_string.toChar64(string.Empty));
 			string hash = _string.toChar32("a somewhat longer text than thirteen characters", 13);
 			Assert.Equal(13, hash.Length);
@@ -93,6 +96,7 @@ namespace Tests.Pelvatia
 			Assert.Equal("abc", _string.maxSubstring("xxabcyy", "abc", 3));
 			Assert.Null(_string.maxSubstring("abc", "xyz", 1));
 			Assert.Null(_string.maxSubstring(null, "abc", 1));
+			Assert.Null(_string.maxSubstring(string.Empty, "abc", 0));
 			List<string> pieces = new List<string> { "aaa", "a" };
 			list.insertAsLength(pieces, "bb", false);
 			Assert.Equal(new[] { "aaa", "bb", "a" }, pieces);

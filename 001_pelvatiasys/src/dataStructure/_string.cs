@@ -129,7 +129,7 @@ namespace pelvatia.sys.dataStructure
             if (regex != null && regex.Length != 0)
             {
                 // "$&" puts the whole match back behind a backslash, so "a.b" becomes "a\.b".
-                return new Regex(@"(\^|\$|\.|\[|\]|\||\(|\)|\?|\*|\+|\{|\})").Replace(regex, @"\$&");
+                return new Regex(@"(\\|\^|\$|\.|\[|\]|\||\(|\)|\?|\*|\+|\{|\})").Replace(regex, @"\$&");
             }
             return regex;
         }
@@ -595,11 +595,12 @@ namespace pelvatia.sys.dataStructure
         }
         /// <summary>
         /// Encodes a 124-bit value as one string. low supplies bits 0 to 59. The next word is high
-        /// shifted up by 4 with low's top 4 bits added below it.
+        /// shifted up by 4 with low's top 4 bits added below it. low's part is padded with zero
+        /// groups to all ten, so the next word starts at the same place; zero groups at the end go.
         /// </summary>
         public static string Char64ToString(ulong high, ulong low)
         {
-            return char64ToString(low) + char64ToString((high << 4) + (low >> 60));
+            return (char64ToString(low).PadRight(10) + char64ToString((high << 4) + (low >> 60))).TrimEnd();
         }
         /// <summary>
         /// Writes the low 60 bits six at a time, least significant group first. 65 gives two groups
@@ -618,7 +619,8 @@ namespace pelvatia.sys.dataStructure
         }
         /// <summary>
         /// Encodes the words as one bit stream. Each call to the single-word encoder uses 60 bits,
-        /// so the 4 bits left over from each word are carried into the next one.
+        /// so the 4 bits left over from each word are carried into the next one. Each 60 bits are
+        /// padded with zero groups to ten, and zero groups at the end go.
         /// </summary>
         public static string char64ToString(ulong[] value)
         {
@@ -630,7 +632,7 @@ namespace pelvatia.sys.dataStructure
 
             while (num3 < num4)
             {
-                text += char64ToString((value[num3] << num2) + num);
+                text += char64ToString((value[num3] << num2) + num).PadRight(10);
                 // num2 grows by 4 per word. num holds the top num2 bits of this word, which were
                 // not written yet.
                 num = value[num3] >> (64 - (num2 += 4));
@@ -639,13 +641,13 @@ namespace pelvatia.sys.dataStructure
                 // on their own.
                 if (num2 >= 60)
                 {
-                    text += char64ToString(num);
+                    text += char64ToString(num).PadRight(10);
                     num2 -= 60;
                     num >>= 60;
                 }
                 num3++;
             }
-            return text + ((num == 0UL) ? string.Empty : char64ToString(num));
+            return (text + ((num == 0UL) ? string.Empty : char64ToString(num))).TrimEnd();
         }
         /// <summary>
         /// Reads the text from the last character to the first, so the first character becomes the
@@ -742,9 +744,10 @@ namespace pelvatia.sys.dataStructure
         /// </summary>
         public static string maxSubstring(string thisString, string matchString, int minLength)
         {
+            if (minLength < 1) minLength = 1;
             if (thisString != null && matchString != null && thisString.Length >= minLength && matchString.Length >= minLength)
             {
-                return findMaxSubstring(thisString, matchString, minLength < 1 ? 1 : minLength);
+                return findMaxSubstring(thisString, matchString, minLength);
             }
             return null;
         }
