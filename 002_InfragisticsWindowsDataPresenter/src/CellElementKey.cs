@@ -53,7 +53,7 @@ namespace Infragistics.Windows.DataPresenter
 			if ( useCellPresenters )
 				_labelKey = field.LabelElementKey;
 
-			_isPrinting = fieldLayout.DataPresenter.IsReportControl;
+			_isPrinting = fieldLayout != null && fieldLayout.DataPresenter.IsReportControl;
 
 			if ( _isPrinting )
 			{

@@ -2634,7 +2634,7 @@ namespace Infragistics.Windows.DataPresenter
 		/// <summary>
 		/// Refreshes the values of the cells of this record.
 		/// </summary>
-		/// <param name="excludeUnboundFields">Determines whether unbound cells should refresh their bindings.</param>
+		/// <param name="excludeUnboundFields">Determines whether unbound cells are excluded from refreshing their bindings.</param>
 		/// <param name="raiseInitializeRecord">Determines whether the InitializeRecord event should be raised.</param>
 		internal void RefreshCellValues(bool excludeUnboundFields, bool raiseInitializeRecord)
 		{
@@ -2661,7 +2661,7 @@ namespace Infragistics.Windows.DataPresenter
 					if (field.IsExpandableByDefault)
 						hasExpandableField = true;
 				}
-				else if (field is UnboundField && false != excludeUnboundFields)
+				else if (field is UnboundField && false == excludeUnboundFields)
 				{
 					UnboundCell cell = this.GetCellIfAllocated( field ) as UnboundCell;
 

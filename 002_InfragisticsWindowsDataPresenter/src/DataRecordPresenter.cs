@@ -104,9 +104,8 @@ namespace Infragistics.Windows.DataPresenter
 				{
 					if (!s_DefaultTemplatesCached)
 					{
-						// The cached flag is set before the lookup, so a null style is not looked
-						// up again; the templates then stay null.
-						s_DefaultTemplatesCached = true;
+						// The cached flag is set after the lookup, even for a null style, so a null
+						// style is not looked up again; the templates then stay null.
 						// AS 2/8/08 BR28106
 						// We originally were cloning the templates here but the problem is 
 						// that this method is not called from the thread that owns the 
@@ -132,6 +131,8 @@ namespace Infragistics.Windows.DataPresenter
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle(s, RecordPresenter.TemplateCardViewProperty, true, false) 
 								as ControlTemplate;
 						}
+
+						s_DefaultTemplatesCached = true;
 					}
 				}
 			}

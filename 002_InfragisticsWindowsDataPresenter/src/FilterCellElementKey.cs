@@ -41,7 +41,7 @@ namespace Infragistics.Windows.DataPresenter
 			_editAsType = field.FilterEditAsTypeResolved;
 			_filterOperatorVisibility = field.FilterOperatorVisibilityResolved;
 			_cellContentAlignment = field.CellContentAlignmentResolved;
-			_isPrinting = fieldLayout.DataPresenter.IsReportControl;
+			_isPrinting = fieldLayout != null && fieldLayout.DataPresenter.IsReportControl;
 			// The field is kept even when not printing because ToString uses it.
 			_field = field;
 
