@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Animation;
@@ -19,7 +20,11 @@ namespace GalvoLio
             DependencyProperty.RegisterAttached("CloseAni", typeof(bool),
             typeof(CloseAnimation), new PropertyMetadata(false, PropertyChanged));
 
-        static Window currCloseWindow = null;
+        /// <summary>
+        /// Windows whose fade is playing, in the order they began. Every fade is the same
+        /// storyboard, so they complete in that order too.
+        /// </summary>
+        static Queue<Window> closeWindows = new Queue<Window>();
         /// <summary>
         /// Holds windows whose first close was cancelled to play the fade, so their second Close
         /// passes straight through.
@@ -80,18 +85,17 @@ namespace GalvoLio
                 table.Add(sender, 1);
                 e.Cancel = true;
                 win.BeginStoryboard(story);
-                // Only the most recently faded window is kept here. board_Completed must be
-                // attached to the storyboard's Completed event to finish the close.
-                currCloseWindow = win;
+                // board_Completed must be attached to the storyboard's Completed event to finish
+                // the close.
+                closeWindows.Enqueue(win);
             }
         }
 
         public static void board_Completed(object sender, EventArgs e)
         {
-            if (currCloseWindow != null)
+            if (closeWindows.Count != 0)
             {
-                currCloseWindow.Close();
-                currCloseWindow = null;
+                closeWindows.Dequeue().Close();
             }
         }
     }

@@ -179,13 +179,15 @@ namespace GalvoLio
                     try
                     {
                         var request = System.Net.WebRequest.Create(uri);
-                        var response = request.GetResponse();
-                        // A response that is not an image is not saved, and the URL is returned as
-                        // is.
-                        if (response.ContentType.StartsWith("image") == false)
-                            return url;
-                        var i = System.Drawing.Image.FromStream(response.GetResponseStream());
-                        i.Save(path);
+                        using (var response = request.GetResponse())
+                        {
+                            // A response that is not an image is not saved, and the URL is returned
+                            // as is.
+                            if (response.ContentType.StartsWith("image") == false)
+                                return url;
+                            using (var i = System.Drawing.Image.FromStream(response.GetResponseStream()))
+                                i.Save(path);
+                        }
                     }
                     catch
                     {

@@ -212,6 +212,8 @@ namespace GalvoLio
                         }
                         else
                         {
+                            if ((tipNode.TipType == TipType.System || tipNode.TipType == TipType.Keyword) && CurrentIcon != null && !SystemIcon.Contains(CurrentIcon))
+                                CurrentIcon.Dispose();
                             if (tipNode.TipType == TipType.System)
                             {
                                 CurrentIcon = SystemMessageIcon;
@@ -623,6 +625,7 @@ namespace GalvoLio
         {
             if (e.Parameter == null)
             {
+                ThemeSelector.Visibility = Visibility.Visible;
                 ThemeSelector.IsOpen = true;
                 return;
             }
@@ -1409,7 +1412,9 @@ namespace GalvoLio
         {
             IList<HtmlImageNode> All = page.IsKeyword ? MainDataClass.MainData.DataExtention.RecommendKeyword : MainDataClass.MainData.DataExtention.RecommendWebPage;
             Random rd = new Random();
-            int Count = Math.Min(5, All.Count - 1);
+            // Only entries other than the page itself can be added, so the target never exceeds
+            // how many of them there are.
+            int Count = Math.Min(Math.Min(5, All.Count - 1), All.Where(n => page.IsKeyword ? !Equals(page.Title, n.Text) : !CommonMethod.UrlCompare(page.Url, n.Href)).Distinct().Count());
             try
             {
                 while (page.SimilarContent.Count < Count)

@@ -37,11 +37,11 @@ namespace GalvoLio
         /// <param name="dwData"></param>
         /// <param name="dwExtraInfo"></param>
         [DllImport("user32.dll")]
-        private static extern void mouse_event(long dwFlags,
-                                               long dx,
-                                               long dy,
-                                               long dwData,
-                                               long dwExtraInfo);
+        private static extern void mouse_event(uint dwFlags,
+                                               uint dx,
+                                               uint dy,
+                                               uint dwData,
+                                               UIntPtr dwExtraInfo);
 
         /// <summary>
         /// 构造
@@ -87,6 +87,8 @@ namespace GalvoLio
                     this.addAlready.Add(lbItem);
                 }
             }
+            // Containers that are no longer in use are let go.
+            this.addAlready.IntersectWith(lbitemList);
         }
 
         /// <summary>
@@ -104,7 +106,7 @@ namespace GalvoLio
                 // Capture routed this press to the control instead of the element under the
                 // pointer. Releasing capture and injecting a fresh left press lets that element
                 // receive the click, so one click both closes the list and acts where it lands.
-                mouse_event(0x0002, 0, 0, 0, 0); // left down
+                mouse_event(0x0002, 0, 0, 0, UIntPtr.Zero); // left down
             }
         }
 
@@ -209,7 +211,7 @@ namespace GalvoLio
         {
             var item = DataList.ItemContainerGenerator.ItemFromContainer(sender as ListBoxItem);
             this.prevent = true;
-            this.TextBoxInput.Text = DataList.SelectedItem.ToString();
+            this.TextBoxInput.Text = item.ToString();
             this.TextBoxInput.CaretIndex = this.TextBoxInput.Text.Length;
             PopList.IsOpen = false;
             Mouse.Capture(null);

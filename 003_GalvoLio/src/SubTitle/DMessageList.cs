@@ -89,6 +89,9 @@ namespace GalvoLio.SubTitle
                 prevItem.SetValue(nextProperty, nextItem);
             if (nextItem != null)
                 nextItem.SetValue(prevProperty, prevItem);
+            // The removed item leaves with no links, so adding it again starts clean.
+            ob.SetValue(prevProperty, null);
+            ob.SetValue(nextProperty, null);
 
             // Neighbours are relinked first; removing the only item leaves both ends null.
             if (ob == HeadItem) { HeadItem = nextItem; }

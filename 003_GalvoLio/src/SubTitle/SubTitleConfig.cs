@@ -97,20 +97,21 @@ namespace GalvoLio.SubTitle
 
                 XmlSerializer xs = new XmlSerializer(typeof(SubTitleConfig));
                 
-                XmlReader reader = XmlReader.Create(sFile);
+                using (XmlReader reader = XmlReader.Create(sFile))
+                {
+                    // Saved values are read first. Each Init method then fills only an element that
+                    // is still null, so a file lacking SmallMode or Accelerater still gets defaults
+                    // for them.
+                    var value = (SubTitleConfig)xs.Deserialize(reader);
 
-                // Saved values are read first. Each Init method then fills only an element that is
-                // still null, so a file lacking SmallMode or Accelerater still gets defaults for
-                // them.
-                var value = (SubTitleConfig)xs.Deserialize(reader);
+                    reader.Close();
 
-                reader.Close();
+                    value.InitNormalMode();
+                    value.InitSmallMode();
+                    value.InitAccelerater();
 
-                value.InitNormalMode();
-                value.InitSmallMode();
-                value.InitAccelerater();
-
-                return value;
+                    return value;
+                }
             }
             catch (Exception e)
             {

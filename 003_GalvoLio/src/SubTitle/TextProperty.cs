@@ -110,9 +110,12 @@ namespace GalvoLio.SubTitle
                 && r.Theme==this.Theme;
         }
 
+        /// <summary>
+        /// Built from fields that Equals compares, so equal settings give equal hash codes.
+        /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (Font ?? string.Empty).GetHashCode() ^ FontSize ^ Speed ^ (Theme ?? string.Empty).GetHashCode();
         }
 
         /// <summary>

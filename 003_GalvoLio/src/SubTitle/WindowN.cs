@@ -250,10 +250,13 @@ namespace GalvoLio.SubTitle
         }
         private void MoveTimer_Tick(object sender, EventArgs e)
         {
-            if (this.Visibility != System.Windows.Visibility.Visible)
+            // While hidden or paused, lastUpdate is cleared, so the first tick after that starts
+            // timing afresh.
+            if (this.Visibility != System.Windows.Visibility.Visible || bPause)
+            {
+                lastUpdate = DateTime.MinValue;
                 return;
-            if (bPause)
-                return;
+            }
             if (lastUpdate == DateTime.MinValue)
             {
                 lastUpdate = DateTime.Now;
@@ -357,7 +360,7 @@ namespace GalvoLio.SubTitle
             for (int i = 0; i < children.Count; i++)
             {
                 left = Canvas.GetLeft(children[i]);
-                left -= ts.Milliseconds * (Speed / basespeed);
+                left -= ts.TotalMilliseconds * (Speed / basespeed);
                 // A line is removed once its right edge passes 0. Handlers are detached first, and
                 // the canvas and the list are kept in step.
                 if (left + children[i].ActualWidth <= 0)
@@ -653,8 +656,8 @@ namespace GalvoLio.SubTitle
         }
         public void Pause()
         {
-            // The timer keeps running and each tick returns early; lastUpdate is not refreshed
-            // while paused.
+            // The timer keeps running and each tick returns early, clearing lastUpdate while
+            // paused.
             bPause = true;
         }
         public void ShutDown()

@@ -311,9 +311,10 @@ namespace GalvoLio.SubTitle
             if (msg == WM_NCHITTEST)
             {
                 // WM_NCHITTEST packs the cursor's screen position into lParam, X in the low 16
-                // bits and Y in the high 16 bits.
-                mousePoint.X = lParam.ToInt32() & 0xFFFF;
-                mousePoint.Y = lParam.ToInt32() >> 16;
+                // bits and Y in the high 16 bits, each signed, so a monitor left of or above the
+                // primary one gives negative values.
+                mousePoint.X = (short)(lParam.ToInt64() & 0xFFFF);
+                mousePoint.Y = (short)((lParam.ToInt64() >> 16) & 0xFFFF);
 
                 // Only the left, right and bottom edges act as resize handles, each bThickness (4)
                 // units wide. The top edge falls through to default handling, so the strip cannot
@@ -391,10 +392,11 @@ namespace GalvoLio.SubTitle
 
         void MoveTimer_Tick(object sender, EventArgs e)
         {
-            // While collapsed or paused, the tick returns before lastUpdate is refreshed. The tip
-            // countdown does not advance either.
+            // While collapsed or paused, the tick only clears lastUpdate, so the first tick after
+            // that starts timing afresh. The tip countdown does not advance either.
             if (this.Visibility == System.Windows.Visibility.Collapsed || bPause)
             {
+                lastUpdate = DateTime.MinValue;
                 return;
             }
             DateTime now = DateTime.Now;
@@ -505,9 +507,9 @@ namespace GalvoLio.SubTitle
             {
 
                 pos = Canvas.GetLeft(children[i]);
-                // Each entry moves left by the milliseconds part of the elapsed time times
-                // Speed/1000. For example, Speed 100 over a 10 ms tick moves an entry 1 unit.
-                pos -= ts.Milliseconds * (Speed / basespeed);
+                // Each entry moves left by the elapsed milliseconds times Speed/basespeed. For
+                // example, Speed 100 and basespeed 1000 over a 10 ms tick move an entry 1 unit.
+                pos -= ts.TotalMilliseconds * (Speed / basespeed);
                 // An entry is dropped only once its right edge has passed 0. Stepping i back keeps
                 // the next entry from being skipped after RemoveAt.
                 if (pos + children[i].ActualWidth <= 0)
