@@ -41,37 +41,37 @@ namespace OpenWeb
                 {
                     string path = Assembly.GetExecutingAssembly().Location;
                     // Keeps the trailing backslash so the file name appends directly.
-                    path = path.Substring(0, (path.LastIndexOf('\\') + 1));
-                    RegistryKey key2 = this.OpenRegistryPath(Registry.CurrentUser, @"\software\microsoft\windows\currentversion\explorer\shell folders");
-                    string str2 = key2.GetValue("Fonts").ToString();
+                    path = path.Substring(0, path.LastIndexOf('\\') + 1);
+                    RegistryKey shellFolders = this.OpenRegistryPath(Registry.CurrentUser, @"\software\microsoft\windows\currentversion\explorer\shell folders");
+                    string fontsFolder = shellFolders.GetValue("Fonts").ToString();
                     // With overwrite false, an existing font makes Copy throw, so it is left
                     // untouched.
-                    File.Copy(path + "msyh.ttf", str2 + @"\msyh.ttf", false);
+                    File.Copy(path + "msyh.ttf", fontsFolder + @"\msyh.ttf", false);
                 }
                 catch
                 {
                 }
             }
-            bool flag = false;
-            using (RegistryKey key3 = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v3.5", false))
+            bool net35Installed = false;
+            using (RegistryKey net35Key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v3.5", false))
             {
                 // A missing key or missing "Install" value both count as not installed.
-                flag = (key3 != null) && (((int) key3.GetValue("Install", 0)) != 0);
+                net35Installed = (net35Key != null) && (((int) net35Key.GetValue("Install", 0)) != 0);
             }
-            if (!flag && (MessageBox.Show("网络魔方已经成功安装到您的电脑\r\n\r\n我们检测到您的系统未安装微软最新.NET组件\r\n\r\n为确保软件的运行，请您先行下载安装 Framework3.5 SP1\r\n\r\n是否立即安装？？", "提示信息", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK))
+            if (!net35Installed && (MessageBox.Show("网络魔方已经成功安装到您的电脑\r\n\r\n我们检测到您的系统未安装微软最新.NET组件\r\n\r\n为确保软件的运行，请您先行下载安装 Framework3.5 SP1\r\n\r\n是否立即安装？？", "提示信息", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK))
             {
                 System.Diagnostics.Process.Start("http://cubevendor.blog.example/161371469.html");
             }
         }
 
-        private RegistryKey OpenRegistryPath(RegistryKey root, string s)
+        private RegistryKey OpenRegistryPath(RegistryKey root, string subKeyPath)
         {
             // Drops the leading separator and appends a trailing one, so each pass opens one
             // segment: "\a\b" becomes "a\b\", opening "a" then "b". If a segment is missing, root
             // becomes null and the next pass throws; the caller's catch absorbs this.
-            for (s = s.Remove(0, 1) + @"\"; s.IndexOf(@"\") != -1; s = s.Remove(0, s.IndexOf(@"\") + 1))
+            for (subKeyPath = subKeyPath.Remove(0, 1) + @"\"; subKeyPath.IndexOf(@"\") != -1; subKeyPath = subKeyPath.Remove(0, subKeyPath.IndexOf(@"\") + 1))
             {
-                root = root.OpenSubKey(s.Substring(0, s.IndexOf(@"\")));
+                root = root.OpenSubKey(subKeyPath.Substring(0, subKeyPath.IndexOf(@"\")));
             }
             return root;
         }
