@@ -625,29 +625,29 @@ namespace pelvatia.sys.dataStructure
         public static string char64ToString(ulong[] value)
         {
             string text = string.Empty;
-            ulong num = 0UL;
-            int num2 = 0;
-            int num3 = 0;
-            int num4 = value.Length;
+            ulong carry = 0UL;
+            int carryBits = 0;
+            int i = 0;
+            int count = value.Length;
 
-            while (num3 < num4)
+            while (i < count)
             {
-                text += char64ToString((value[num3] << num2) + num).PadRight(10);
-                // num2 grows by 4 per word. num holds the top num2 bits of this word, which were
-                // not written yet.
-                num = value[num3] >> (64 - (num2 += 4));
+                text += char64ToString((value[i] << carryBits) + carry).PadRight(10);
+                // carryBits grows by 4 per word. carry holds the top carryBits bits of this word,
+                // which were not written yet.
+                carry = value[i] >> (64 - (carryBits += 4));
 
                 // Once 60 carried bits have built up, they fill a whole group and are written out
                 // on their own.
-                if (num2 >= 60)
+                if (carryBits >= 60)
                 {
-                    text += char64ToString(num).PadRight(10);
-                    num2 -= 60;
-                    num >>= 60;
+                    text += char64ToString(carry).PadRight(10);
+                    carryBits -= 60;
+                    carry >>= 60;
                 }
-                num3++;
+                i++;
             }
-            return (text + ((num == 0UL) ? string.Empty : char64ToString(num))).TrimEnd();
+            return (text + ((carry == 0UL) ? string.Empty : char64ToString(carry))).TrimEnd();
         }
         /// <summary>
         /// Reads the text from the last character to the first, so the first character becomes the
@@ -760,29 +760,28 @@ namespace pelvatia.sys.dataStructure
         {
             int lengthA = stringA.Length, lengthB = stringB.Length;
             string text = null;
-            // longFlag holds the shorter string and shortFlag the longer one. The search goes over
-            // substrings of longFlag.
-            string longFlag = (lengthA > lengthB) ? stringB : stringA;
-            string shortFlag = (lengthA > lengthB) ? stringA : stringB;
+            // The search goes over substrings of shortString, the shorter of the two.
+            string shortString = (lengthA > lengthB) ? stringB : stringA;
+            string longString = (lengthA > lengthB) ? stringA : stringB;
             if (lengthA > lengthB)
             {
-                lengthA = longFlag.Length;
-                lengthB = shortFlag.Length;
+                lengthA = shortString.Length;
+                lengthB = longString.Length;
             }
             if (lengthA == 1)
             {
-                if (shortFlag.IndexOf(longFlag[0]) != -1)
+                if (longString.IndexOf(shortString[0]) != -1)
                 {
-                    text = longFlag;
+                    text = shortString;
                 }
             }
             else if (lengthA == maxLength)
             {
                 // When the shorter string is exactly the required length, it must occur whole in
                 // the other string.
-                if ((lengthA == lengthB) ? (longFlag == shortFlag) : (shortFlag.IndexOf(longFlag) != -1))
+                if ((lengthA == lengthB) ? (shortString == longString) : (longString.IndexOf(shortString) != -1))
                 {
-                    text = longFlag;
+                    text = shortString;
                 }
             }
             else
@@ -794,23 +793,23 @@ namespace pelvatia.sys.dataStructure
                 int leftIndex, rightIndex, leftLimit, rightLimit;
                 List<int> charList = new List<int>();
                 List<string> lastStringList = new List<string>(), newStringList;
-                // Each round takes the middle character of longFlag. Any common substring that
+                // Each round takes the middle character of shortString. Any common substring that
                 // crosses the middle must hold that character, so matches are found by extending
-                // out from each place it occurs in shortFlag.
-                while (charList.Count == 0 && longFlag != null)
+                // out from each place it occurs in longString.
+                while (charList.Count == 0 && shortString != null)
                 {
-                    int maxLoopDelta = lengthB - longFlag.Length;
-                    lengthA = longFlag.Length;
+                    int maxLoopDelta = lengthB - shortString.Length;
+                    lengthA = shortString.Length;
                     loopCount = lengthA;
                     halfLengthA = lengthA >> 1;
                     index = halfLengthA;
                     endIndex = maxLoopDelta + halfLengthA;
-                    // charList collects every position in shortFlag where halfChar occurs. Later
-                    // those positions split shortFlag into pieces that do not contain halfChar.
-                    halfChar = longFlag[halfLengthA];
+                    // charList collects every position in longString where halfChar occurs. Later
+                    // those positions split longString into pieces that do not contain halfChar.
+                    halfChar = shortString[halfLengthA];
                     while (loopCount > maxLength && index < endIndex)
                     {
-                        while (index < endIndex && shortFlag[index] != halfChar)
+                        while (index < endIndex && longString[index] != halfChar)
                         {
                             index++;
                         }
@@ -820,19 +819,19 @@ namespace pelvatia.sys.dataStructure
                             left = halfLengthA - 1;
                             right = halfLengthA + 1;
                             outCount = index;
-                            while (left >= 0 && shortFlag[--outCount] == longFlag[left])
+                            while (left >= 0 && longString[--outCount] == shortString[left])
                             {
                                 left--;
                             }
                             outCount = index;
-                            while (right < lengthA && shortFlag[++outCount] == longFlag[right])
+                            while (right < lengthA && longString[++outCount] == shortString[right])
                             {
                                 right++;
                             }
                             // right - left - 1 is the length of the match around this position.
                             if ((newlyLength = right - left - 1) >= maxLength)
                             {
-                                text = longFlag.Substring(left + 1, newlyLength);
+                                text = shortString.Substring(left + 1, newlyLength);
                                 maxLength = newlyLength + 1;
                             }
                             index++;
@@ -856,24 +855,24 @@ namespace pelvatia.sys.dataStructure
                         {
                             if (leftFlag)
                             {
-                                if (shortFlag[leftIndex] == halfChar)
+                                if (longString[leftIndex] == halfChar)
                                 {
                                     charList.Insert(0, leftIndex);
                                     left = halfLengthA - 1;
                                     right = halfLengthA + 1;
                                     outCount = leftIndex;
-                                    while (--outCount >= 0 && shortFlag[outCount] == longFlag[left])
+                                    while (--outCount >= 0 && longString[outCount] == shortString[left])
                                     {
                                         left--;
                                     }
                                     outCount = leftIndex;
-                                    while (right < lengthA && shortFlag[++outCount] == longFlag[right])
+                                    while (right < lengthA && longString[++outCount] == shortString[right])
                                     {
                                         right++;
                                     }
                                     if ((newlyLength = right - left - 1) >= maxLength)
                                     {
-                                        text = longFlag.Substring(left + 1, newlyLength);
+                                        text = shortString.Substring(left + 1, newlyLength);
                                         maxLength = newlyLength + 1;
                                     }
                                 }
@@ -881,24 +880,24 @@ namespace pelvatia.sys.dataStructure
                             }
                             if (!leftFlag || (rightIndex < rightLimit && loopCount > maxLength))
                             {
-                                if (shortFlag[rightIndex] == halfChar)
+                                if (longString[rightIndex] == halfChar)
                                 {
                                     charList.Add(rightIndex);
                                     left = halfLengthA - 1;
                                     right = halfLengthA + 1;
                                     outCount = rightIndex;
-                                    while (left >= 0 && shortFlag[--outCount] == longFlag[left])
+                                    while (left >= 0 && longString[--outCount] == shortString[left])
                                     {
                                         left--;
                                     }
                                     outCount = rightIndex;
-                                    while (++outCount < lengthB && shortFlag[outCount] == longFlag[right])
+                                    while (++outCount < lengthB && longString[outCount] == shortString[right])
                                     {
                                         right++;
                                     }
                                     if ((newlyLength = right - left - 1) >= maxLength)
                                     {
-                                        text = longFlag.Substring(left + 1, newlyLength);
+                                        text = shortString.Substring(left + 1, newlyLength);
                                         maxLength = newlyLength + 1;
                                     }
                                 }
@@ -906,15 +905,15 @@ namespace pelvatia.sys.dataStructure
                             }
                         }
                     }
-                    // If the minimum length is already past half of longFlag, no part on one side
-                    // of the middle can give a longer match, so the loop ends.
+                    // If the minimum length is already past half of shortString, no part on one
+                    // side of the middle can give a longer match, so the loop ends.
                     if (maxLength > halfLengthA)
                     {
-                        longFlag = null;
+                        shortString = null;
                     }
                     else
                     {
-                        // Splits longFlag, and the pieces left from earlier rounds, at halfChar.
+                        // Splits shortString, and the pieces left from earlier rounds, at halfChar.
                         // Only pieces at least maxLength long are kept, ordered by length through
                         // list.insertAsLength.
                         newStringList = new List<string>();
@@ -924,11 +923,11 @@ namespace pelvatia.sys.dataStructure
                         {
                             for (i = maxLength; i < maxLoopCount; i++)
                             {
-                                if (longFlag[i] == halfChar)
+                                if (shortString[i] == halfChar)
                                 {
                                     if (i != startIndex)
                                     {
-                                        if ((preString = longFlag.Substring(startIndex, i - startIndex)).IndexOf(halfChar) == -1)
+                                        if ((preString = shortString.Substring(startIndex, i - startIndex)).IndexOf(halfChar) == -1)
                                         {
                                             list.insertAsLength(newStringList, preString, false);
                                         }
@@ -938,10 +937,10 @@ namespace pelvatia.sys.dataStructure
                             }
                             if (startIndex == 0)
                             {
-                                startIndex = longFlag.IndexOf(halfChar, 0, maxLength) + 1;
+                                startIndex = shortString.IndexOf(halfChar, 0, maxLength) + 1;
                                 if (startIndex == 0 || (halfLengthA - startIndex) >= maxLength)
                                 {
-                                    list.insertAsLength(newStringList, longFlag.Substring(startIndex, halfLengthA - startIndex), false);
+                                    list.insertAsLength(newStringList, shortString.Substring(startIndex, halfLengthA - startIndex), false);
                                 }
                             }
                         }
@@ -950,11 +949,11 @@ namespace pelvatia.sys.dataStructure
                             maxLoopCount = lengthA - maxLength;
                             for (i = startIndex + maxLength; i < maxLoopCount; i++)
                             {
-                                if (longFlag[i] == halfChar)
+                                if (shortString[i] == halfChar)
                                 {
                                     if (i != startIndex)
                                     {
-                                        if ((preString = longFlag.Substring(startIndex, i - startIndex)).IndexOf(halfChar) == -1)
+                                        if ((preString = shortString.Substring(startIndex, i - startIndex)).IndexOf(halfChar) == -1)
                                         {
                                             list.insertAsLength(newStringList, preString, false);
                                         }
@@ -964,14 +963,14 @@ namespace pelvatia.sys.dataStructure
                             }
                             if (startIndex == halfLengthA + 1)
                             {
-                                startIndex = longFlag.IndexOf(halfChar, startIndex, lengthA - startIndex) + 1;
+                                startIndex = shortString.IndexOf(halfChar, startIndex, lengthA - startIndex) + 1;
                                 if (startIndex == 0 || (lengthA - startIndex) >= maxLength)
                                 {
                                     if (startIndex == 0)
                                     {
                                         startIndex = halfLengthA + 1;
                                     }
-                                    list.insertAsLength(newStringList, longFlag.Substring(startIndex, lengthA - startIndex), false);
+                                    list.insertAsLength(newStringList, shortString.Substring(startIndex, lengthA - startIndex), false);
                                 }
                             }
                         }
@@ -1012,21 +1011,21 @@ namespace pelvatia.sys.dataStructure
                             }
                         }
                         lastStringList = newStringList;
-                        // The longest remaining piece becomes longFlag for the next round, but
-                        // only while halfChar has not yet been found in shortFlag.
+                        // The longest remaining piece becomes shortString for the next round, but
+                        // only while halfChar has not yet been found in longString.
                         if (charList.Count == 0 && lastStringList.Count != 0)
                         {
-                            longFlag = lastStringList[0];
+                            shortString = lastStringList[0];
                             lastStringList.RemoveAt(0);
                         }
                         else
                         {
-                            longFlag = null;
+                            shortString = null;
                         }
                     }
                 }
-                // Matches not yet found cannot contain halfChar. So the pieces of shortFlag
-                // between halfChar positions are compared with the pieces left from longFlag by
+                // Matches not yet found cannot contain halfChar. So the pieces of longString
+                // between halfChar positions are compared with the pieces left from shortString by
                 // calling this method again.
                 int outCountList = lastStringList.Count, charCount;
                 if ((charCount = charList.Count) != 0 && outCountList != 0)
@@ -1040,14 +1039,14 @@ namespace pelvatia.sys.dataStructure
                         {
                             if (lengthB - 1 >= maxLength)
                             {
-                                preList.Add(shortFlag.Substring(1));
+                                preList.Add(longString.Substring(1));
                             }
                         }
                         else if (index == lengthB - 1)
                         {
                             if (index >= maxLength)
                             {
-                                preList.Add(shortFlag.Substring(0, index));
+                                preList.Add(longString.Substring(0, index));
                             }
                         }
                         else
@@ -1056,8 +1055,8 @@ namespace pelvatia.sys.dataStructure
                             bool isBack = lengthB - index - 1 >= maxLength;
                             if (isPre && isBack)
                             {
-                                ((preString = shortFlag.Substring(0, index)).Length >= loopCount ? preList : backList).Add(preString);
-                                if ((preString = shortFlag.Substring(index + 1)).Length >= loopCount)
+                                ((preString = longString.Substring(0, index)).Length >= loopCount ? preList : backList).Add(preString);
+                                if ((preString = longString.Substring(index + 1)).Length >= loopCount)
                                 {
                                     preList.Add(preString);
                                 }
@@ -1068,11 +1067,11 @@ namespace pelvatia.sys.dataStructure
                             }
                             else if (isPre)
                             {
-                                preList.Add(shortFlag.Substring(0, index));
+                                preList.Add(longString.Substring(0, index));
                             }
                             else if (isBack)
                             {
-                                preList.Add(shortFlag.Substring(index + 1));
+                                preList.Add(longString.Substring(index + 1));
                             }
                         }
                     }
@@ -1080,7 +1079,7 @@ namespace pelvatia.sys.dataStructure
                     {
                         if ((index = charList[0]) != 0 && index >= maxLength)
                         {
-                            ((preString = shortFlag.Substring(0, index)).Length >= loopCount ? preList : backList).Add(preString);
+                            ((preString = longString.Substring(0, index)).Length >= loopCount ? preList : backList).Add(preString);
                         }
                         if ((index = charList[--charCount] + 1) != lengthB)
                         {
@@ -1088,11 +1087,11 @@ namespace pelvatia.sys.dataStructure
                             {
                                 if (newlyLength >= loopCount)
                                 {
-                                    preList.Add(shortFlag.Substring(index));
+                                    preList.Add(longString.Substring(index));
                                 }
                                 else
                                 {
-                                    list.insertAsLength(backList, shortFlag.Substring(index), false);
+                                    list.insertAsLength(backList, longString.Substring(index), false);
                                 }
                             }
                         }
@@ -1104,11 +1103,11 @@ namespace pelvatia.sys.dataStructure
                             {
                                 if (newlyLength >= loopCount)
                                 {
-                                    preList.Add(shortFlag.Substring(index, newlyLength));
+                                    preList.Add(longString.Substring(index, newlyLength));
                                 }
                                 else
                                 {
-                                    list.insertAsLength(backList, shortFlag.Substring(index, newlyLength), false);
+                                    list.insertAsLength(backList, longString.Substring(index, newlyLength), false);
                                 }
                             }
                             lastIndex = index - 1;
