@@ -52,8 +52,7 @@ namespace pelvatia.sys
 					if (forms.Contains(form))
 						continue;
 					forms.Add(form);
-					HtmlElement f = form;
-					form.AttachEventHandler("onsubmit", delegate { submitted = record(f); });
+					form.AttachEventHandler("onsubmit", delegate { submitted = record(form); });
 				}
 				foreach (HtmlWindow frame in window.Frames)
 					attach(frame);
