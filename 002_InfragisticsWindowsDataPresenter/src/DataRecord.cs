@@ -1619,7 +1619,7 @@ namespace Infragistics.Windows.DataPresenter
 
 			object oldCellValue = valueFromDataProvider;
 
-			bool isBeginEditCalled = false;
+			bool suspendedByThisCall = false;
 			DataPresenterBase dp = field.Owner.DataPresenter;
 			try
 			{
@@ -1650,7 +1650,7 @@ namespace Infragistics.Windows.DataPresenter
 
 					// set a flag so we know it was suspended by this call
 					if (suspended == false)
-						isBeginEditCalled = true;
+						suspendedByThisCall = true;
 
 					if ( field.IsUnbound )
 					{
@@ -1761,13 +1761,13 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				this.IgnoreChangeNotificationsForField = null;
 
-				if (isBeginEditCalled)
+				if (suspendedByThisCall)
 				{
 					// The catch resumes initialization and clears the flag so that the finally
 					// block does not resume it again and does not raise InitializeRecord for a
 					// failed write.
 					dp.ResumeInitializeRecordFor(this);
-					isBeginEditCalled = false;
+					suspendedByThisCall = false;
 				}
 
 				errorInfo = new DataErrorInfo( this, field, exception, DataErrorOperation.CellValueSet, DataPresenterBase.GetString("DataError_UpdateCellValue") );
@@ -1778,7 +1778,7 @@ namespace Infragistics.Windows.DataPresenter
 			{
 				this.IgnoreChangeNotificationsForField = null;
 
-				if (isBeginEditCalled)
+				if (suspendedByThisCall)
 				{
 					dp.ResumeInitializeRecordFor(this);
 					this.FireInitializeRecord(true);
