@@ -1933,7 +1933,7 @@ namespace Infragistics.Windows.DataPresenter
 			object existingDataItem = _dataItem;
 
 			// determine if the data item was added for the add record
-			bool isTemplateAddRecord = _isAddRecord && _dataItem != null;
+			bool isAddRecordWithItem = _isAddRecord && _dataItem != null;
 
 			IEditableObject editableObject = this.DataItem as IEditableObject;
 
@@ -1941,7 +1941,7 @@ namespace Infragistics.Windows.DataPresenter
 			// for an add record without an item.
 			int dataItemIndex = this.DataItemIndex;
 
-			if (isTemplateAddRecord)
+			if (isAddRecordWithItem)
 				this.SetDataItemHelper( null );
 
 			EditableCollectionViewProxy proxy = this.ParentCollection.ParentRecordManager.EditableCollectionView;
@@ -1964,7 +1964,7 @@ namespace Infragistics.Windows.DataPresenter
 				if (_beginEditCalled)
 					editableObject.CancelEdit();
 			}
-			else if (isTemplateAddRecord)
+			else if (isAddRecordWithItem)
 			{
 				// if the dataitem does not support canceling we'll let the list cancel the new item
 				IList list = this.ParentCollection.ParentRecordManager.List;
@@ -1975,7 +1975,7 @@ namespace Infragistics.Windows.DataPresenter
 			}
 
 			// The item added for the add record is removed from the list
-			if (isTemplateAddRecord && existingDataItem != null)
+			if (isAddRecordWithItem && existingDataItem != null)
 			{
 				// An editable item is removed only while this record is still in the sparse array,
 				// since its own CancelEdit may already have removed it from the list.
@@ -1989,7 +1989,7 @@ namespace Infragistics.Windows.DataPresenter
 
 			RecordManager gridRecordManager = this.RecordManager;
 
-			if (isTemplateAddRecord && gridRecordManager != null)
+			if (isAddRecordWithItem && gridRecordManager != null)
 				gridRecordManager.PrepareForNewCurrentAddRecord();
 
 			// don't need to call CancelEdit again
@@ -2002,7 +2002,7 @@ namespace Infragistics.Windows.DataPresenter
 			this.RefreshCellValues( false, false, false );
 
 			// Note that this has to occur after the RefreshCellValues call. 
-			if (isTemplateAddRecord)
+			if (isAddRecordWithItem)
 				this.DirtyScrollCount();
 
 		}
@@ -2077,9 +2077,9 @@ namespace Infragistics.Windows.DataPresenter
 
 			// An add record holding a data item has just been turned into a real record, so it
 			// stops being the add record and the manager is told to prepare a new one.
-			bool isTemplateAddRecord = _isAddRecord && _dataItem != null;
+			bool isAddRecordWithItem = _isAddRecord && _dataItem != null;
 
-			if (isTemplateAddRecord)
+			if (isAddRecordWithItem)
 			{
 				this._isAddRecord = false;
 
