@@ -1599,18 +1599,18 @@ namespace Infragistics.Windows.DataPresenter
 
 			errorInfo = null;
 
-			object textToSet = value;
+			object valueToSet = value;
 
 			if ( useConverter && field.Converter != null )
-				textToSet = field.Converter.ConvertBack( value, field.DataType, field.GetConverterParameterResolved( this ), field.ConverterCultureResolved );
+				valueToSet = field.Converter.ConvertBack( value, field.DataType, field.GetConverterParameterResolved( this ), field.ConverterCultureResolved );
 			else
-				textToSet = CoreUtilities.ConvertDataValue(textToSet, field.DataType, field.ConverterCultureResolved, null);
+				valueToSet = CoreUtilities.ConvertDataValue(valueToSet, field.DataType, field.ConverterCultureResolved, null);
 
 			object valueFromDataProvider = this.GetCellValue( field, false );
 		
 			// if the incoming value is the same as that from the data provider, abort
 			//
-			if ( object.Equals( textToSet, valueFromDataProvider ) )
+			if ( object.Equals( valueToSet, valueFromDataProvider ) )
 				return true;
 
 			// Retrieve the cell if it has been allocated.
@@ -1639,7 +1639,7 @@ namespace Infragistics.Windows.DataPresenter
 
 				if ( this.IsAddRecordTemplate )
 				{
-					this.ParentCollection.ParentRecordManager.SetAddRecordCellData( field, textToSet );
+					this.ParentCollection.ParentRecordManager.SetAddRecordCellData( field, valueToSet );
 				}
 				else
 				{
@@ -1657,7 +1657,7 @@ namespace Infragistics.Windows.DataPresenter
 						if ( null == cell )
 							cell = this.Cells[field];
 
-						((UnboundCell)cell).ValueInternal = textToSet;
+						((UnboundCell)cell).ValueInternal = valueToSet;
 					}
 					else
 					{
@@ -1683,7 +1683,7 @@ namespace Infragistics.Windows.DataPresenter
 
 									if (index >= 0 && index < list.Count)
 									{
-										list[index] = textToSet;
+										list[index] = valueToSet;
 
 										// update the version on the record since the data item has changed
 										//
@@ -1706,7 +1706,7 @@ namespace Infragistics.Windows.DataPresenter
 								}
 							}
 							else
-								propertyDescriptor.SetValue(this.DataItem, textToSet);
+								propertyDescriptor.SetValue(this.DataItem, valueToSet);
 
 							// The changed flag goes on the cell if it is allocated, otherwise on
 							// the record, so an unallocated cell never has to be created just to
