@@ -613,7 +613,7 @@ namespace Infragistics.Windows.DataPresenter
 
 			List<CellPresenter> cellList = this.GetChildCellPresenterList();
 
-			UIElement uieCell = null;
+			UIElement cellPanel = null;
 
 			// If we are using cell measure optimizations then we
 			// need to call a method on the logical cell elements
@@ -626,7 +626,7 @@ namespace Infragistics.Windows.DataPresenter
 
 				// Only the parent of the first cell is checked; all cells are taken to share that
 				// panel.
-				uieCell = VisualTreeHelper.GetParent(cellList[0]) as UIElement;
+				cellPanel = VisualTreeHelper.GetParent(cellList[0]) as UIElement;
 			}
 			else
 			{
@@ -639,13 +639,13 @@ namespace Infragistics.Windows.DataPresenter
 					cvp.InvalidateMeasure();
 				}
 
-				uieCell = cvpList.Count > 0 ? VisualTreeHelper.GetParent(cvpList[0]) as UIElement : null;
+				cellPanel = cvpList.Count > 0 ? VisualTreeHelper.GetParent(cvpList[0]) as UIElement : null;
 			}
 
 			// invalidate the measure of the virtualized cell panel
-			if (uieCell is VirtualizingDataRecordCellPanel)
+			if (cellPanel is VirtualizingDataRecordCellPanel)
 			{
-				uieCell.InvalidateMeasure();
+				cellPanel.InvalidateMeasure();
 			}
 
 		}
