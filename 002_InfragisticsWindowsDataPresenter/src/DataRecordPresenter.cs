@@ -125,7 +125,7 @@ namespace Infragistics.Windows.DataPresenter
 							s_DefaultTemplate = Utilities.GetPropertyValueFromStyle(s, Control.TemplateProperty, true, false) 
 								as ControlTemplate;
 
-							s_DefaultTemplateTabluar = Utilities.GetPropertyValueFromStyle(s, RecordPresenter.TemplateGridViewProperty, true, false) 
+							s_DefaultTemplateTabular = Utilities.GetPropertyValueFromStyle(s, RecordPresenter.TemplateGridViewProperty, true, false) 
 								as ControlTemplate;
 
 							s_DefaultTemplateCardView = Utilities.GetPropertyValueFromStyle(s, RecordPresenter.TemplateCardViewProperty, true, false) 
@@ -142,7 +142,7 @@ namespace Infragistics.Windows.DataPresenter
 				return s_DefaultTemplate;
 
 			if (templateProperty == RecordPresenter.TemplateGridViewProperty)
-				return s_DefaultTemplateTabluar;
+				return s_DefaultTemplateTabular;
 
 			if (templateProperty == RecordPresenter.TemplateCardViewProperty)
 				return s_DefaultTemplateCardView;
@@ -1141,7 +1141,7 @@ namespace Infragistics.Windows.DataPresenter
         // AS 1/18/10 TFS25039
         private static bool s_DefaultTemplatesCached    = false;
         private static ControlTemplate s_DefaultTemplate        = null;
-        private static ControlTemplate s_DefaultTemplateTabluar = null;
+        private static ControlTemplate s_DefaultTemplateTabular = null;
         private static ControlTemplate s_DefaultTemplateCardView = null;
 
         #region Private Members
