@@ -559,7 +559,7 @@ namespace Infragistics.Windows.DataPresenter
 
         #endregion //Base Class Overrides	
     
-		#region NEW Events
+		#region Events
 
         #region AssigningFieldLayoutToItemEvent
 
