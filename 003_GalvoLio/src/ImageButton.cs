@@ -20,17 +20,17 @@ namespace GalvoLio
 
         public object PressedContent
         {
-            get { return (object)GetValue(PressedContentProperty); }
+            get { return GetValue(PressedContentProperty); }
             set { SetValue(PressedContentProperty, value); }
         }
         public object MouseOverContent
         {
-            get { return (object)GetValue(MouseOverContentProperty); }
+            get { return GetValue(MouseOverContentProperty); }
             set { SetValue(MouseOverContentProperty, value); }
         }
         public object DisableContent
         {
-            get { return (object)GetValue(DisableContentProperty); }
+            get { return GetValue(DisableContentProperty); }
             set { SetValue(DisableContentProperty, value); }
         }
     }
