@@ -101,10 +101,10 @@ namespace GalvoLio
             // Null, or any value whose text is not a whole number, gives null instead of throwing.
             if (value == null)
                 return null;
-            int numb;
-            if (!int.TryParse(value.ToString(),out numb))
+            int seconds;
+            if (!int.TryParse(value.ToString(),out seconds))
                 return null;
-            return CommonMethod.SecondsToDateTime(numb);
+            return CommonMethod.SecondsToDateTime(seconds);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
@@ -170,8 +170,8 @@ namespace GalvoLio
                 var uri = new Uri(url);
                 // The extension comes from the URL's path, e.g. ".png" for a URL ending in
                 // /logo.png. A path without one gives an empty extension.
-                var fileuri = new System.IO.FileInfo(uri.LocalPath);
-                string path = MoreFoundClass.Data.PathAndFileName.GetBasePath(url) + fileuri.Extension;
+                var file = new System.IO.FileInfo(uri.LocalPath);
+                string path = MoreFoundClass.Data.PathAndFileName.GetBasePath(url) + file.Extension;
                 // An existing file is returned without contacting the server, so a cached image is
                 // never refreshed.
                 if (!System.IO.File.Exists(path))
@@ -185,8 +185,8 @@ namespace GalvoLio
                             // as is.
                             if (response.ContentType.StartsWith("image") == false)
                                 return url;
-                            using (var i = System.Drawing.Image.FromStream(response.GetResponseStream()))
-                                i.Save(path);
+                            using (var image = System.Drawing.Image.FromStream(response.GetResponseStream()))
+                                image.Save(path);
                         }
                     }
                     catch

@@ -10,12 +10,12 @@ namespace GalvoLio
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A non-DateTime value throws here; MinValue shows as empty text.
-            DateTime ch= (DateTime)value;
-            if (ch == DateTime.MinValue)
+            DateTime dateTime = (DateTime)value;
+            if (dateTime == DateTime.MinValue)
             {
                 return string.Empty;
             }
-            return ch.ToString(@"yyyy-MM-dd HH:mm:ss");
+            return dateTime.ToString(@"yyyy-MM-dd HH:mm:ss");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
