@@ -206,16 +206,10 @@ namespace GalvoLio
             get
             {
                 // Each get builds a new array. Normal is shown as "查看最新".
-                BrowseHabit
-                    habitNewest = BrowseHabit.Normal,
-                    habitColor = BrowseHabit.Color,
-                    habitWeb = BrowseHabit.Web;
-                
-                
                 return new KeyValuePair<BrowseHabit, string>[] {
-                                new KeyValuePair<BrowseHabit, string>(habitNewest, "查看最新"), 
-                                new KeyValuePair<BrowseHabit, string>(habitColor, "突出显示"), 
-                                new KeyValuePair<BrowseHabit, string>(habitWeb, "浏览网页") };
+                                new KeyValuePair<BrowseHabit, string>(BrowseHabit.Normal, "查看最新"), 
+                                new KeyValuePair<BrowseHabit, string>(BrowseHabit.Color, "突出显示"), 
+                                new KeyValuePair<BrowseHabit, string>(BrowseHabit.Web, "浏览网页") };
                 
             }
         }
