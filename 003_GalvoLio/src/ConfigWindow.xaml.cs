@@ -232,16 +232,16 @@ namespace GalvoLio
             //精简模式的颜色绑定到字体的特殊属性上
             else  if (e.GalleryTool.Id == "SimpleBackground")
             {
-                ColorConverter ColorConve = new ColorConverter();
+                ColorConverter colorConverter = new ColorConverter();
                 // Tags are "#AARRGGBB" strings. For example "#FFFFC000" gives A=0xFF, R=0xFF,
                 // G=0xC0, B=0x00.
-                SettingSimple.Background =(Color)(ColorConve.ConvertFrom(e.Item.Tag.ToString()));
+                SettingSimple.Background =(Color)(colorConverter.ConvertFrom(e.Item.Tag.ToString()));
                 this.txtSimplePreview.Background = new SolidColorBrush(SettingSimple.Background);
             }
             else if (e.GalleryTool.Id == "SimpleForeground")
             {
-                ColorConverter ColorConve = new ColorConverter();
-                SettingSimple.ForeColor = (Color)(ColorConve.ConvertFrom(e.Item.Tag.ToString()));
+                ColorConverter colorConverter = new ColorConverter();
+                SettingSimple.ForeColor = (Color)(colorConverter.ConvertFrom(e.Item.Tag.ToString()));
                 this.txtSimplePreview.Foreground = new SolidColorBrush(SettingSimple.ForeColor);
             }
             //关闭弹出菜单
@@ -306,13 +306,13 @@ namespace GalvoLio
             this.AcceleraterDataExchange(this.aclNormal, this.aclSimple);
         }
 
-        void AcceleraterDataExchange(Accelerater a1, Accelerater a2)
+        void AcceleraterDataExchange(Accelerater target, Accelerater source)
         {
-            a1.IsCtrl = a2.IsCtrl;
-            a1.IsAlt = a2.IsAlt;
-            a1.IsShift = a2.IsShift;
-            a1.Key = a2.Key;
-            a1.MakeText();
+            target.IsCtrl = source.IsCtrl;
+            target.IsAlt = source.IsAlt;
+            target.IsShift = source.IsShift;
+            target.Key = source.Key;
+            target.MakeText();
         }
 
         private void Theme_SelectionChanged(object sender, SelectionChangedEventArgs e)
