@@ -174,27 +174,27 @@ namespace GalvoLio
         /// </summary>
         private void InitializeBrowsers()
         {
-            BrowserType[] groups = BrowserClass.GetAllBrowerType();
-            Browsers = new KeyValuePair<BrowserType, string>[groups.Length];
+            BrowserType[] types = BrowserClass.GetAllBrowerType();
+            Browsers = new KeyValuePair<BrowserType, string>[types.Length];
 
             // Each type is labelled by the first mask that matches, in the order 0x0f, 0x3fff00,
             // 0xf0. A type that matches none keeps a default pair in its slot, with a null name.
-            for (int i = 0; i < groups.Length; i++)
+            for (int i = 0; i < types.Length; i++)
             {
-                if (((int)groups[i] & 0x0f) != 0)
+                if (((int)types[i] & 0x0f) != 0)
                 {
-                    Browsers[i] = new KeyValuePair<BrowserType, string>(groups[i], "IE浏览器");
+                    Browsers[i] = new KeyValuePair<BrowserType, string>(types[i], "IE浏览器");
                     // The last type that matches 0x0f becomes the preselected browser, unless
                     // BrowserClass.DefaultBrowser below overrides it.
-                    DefaultBrowser = groups[i];
+                    DefaultBrowser = types[i];
                 }
-                else if (((int)groups[i] & 0x3fff00) != 0)
+                else if (((int)types[i] & 0x3fff00) != 0)
                 {
-                    Browsers[i] = new KeyValuePair<BrowserType, string>(groups[i], "Google浏览器Chrome");
+                    Browsers[i] = new KeyValuePair<BrowserType, string>(types[i], "Google浏览器Chrome");
                 }
-                else if (((int)groups[i] & 0xf0) != 0)
+                else if (((int)types[i] & 0xf0) != 0)
                 {
-                    Browsers[i] = new KeyValuePair<BrowserType, string>(groups[i], "火狐浏览器");
+                    Browsers[i] = new KeyValuePair<BrowserType, string>(types[i], "火狐浏览器");
                 }
 
             }
@@ -269,10 +269,10 @@ namespace GalvoLio
             IDataObject data = Clipboard.GetDataObject();
             if (data.GetDataPresent(DataFormats.Text))
             {
-                string html = (string)data.GetData(DataFormats.Text);
-                if (RegularExps.UrlReg(html))
+                string text = (string)data.GetData(DataFormats.Text);
+                if (RegularExps.UrlReg(text))
                 {
-                    CurrentHttpPage.Url = html;
+                    CurrentHttpPage.Url = text;
                 }
             }
         }
