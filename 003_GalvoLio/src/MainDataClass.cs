@@ -209,10 +209,10 @@ namespace GalvoLio
                     }
                     if (dr.DataItem is HttpGroup)
                     {
-                        HttpGroup m = dr.DataItem as HttpGroup;
+                        HttpGroup group = dr.DataItem as HttpGroup;
                         if (CommonCommands.Instance.HttpMoveToCanExecute(grid))
                         {
-                            CommonCommands.Instance.HttpMoveToExecute(grid, m);
+                            CommonCommands.Instance.HttpMoveToExecute(grid, group);
                         }
                     }
                 }
@@ -365,8 +365,8 @@ namespace GalvoLio
             // written back to the settings.
             string currTheme = ThemeList.Contains(theme) ? theme : ThemeList[0];
             MainData.SettingConfig.Theme = currTheme;
-            var UI = new Uri("/MoreFound;component/Themes/" + currTheme + ".xaml", UriKind.Relative);
-            ResourceDictionary dict = Application.LoadComponent(UI) as ResourceDictionary;
+            var themeUri = new Uri("/MoreFound;component/Themes/" + currTheme + ".xaml", UriKind.Relative);
+            ResourceDictionary dict = Application.LoadComponent(themeUri) as ResourceDictionary;
             if (dict != null)
             {
                 // Slot 2 of the application's merged dictionaries is the theme slot. The
@@ -606,12 +606,12 @@ namespace GalvoLio
 
             if (MainData.SettingConfig.ShowAlert)
             {
-                HtmlTipNode temp;
+                HtmlTipNode tip;
                 foreach (SystemMessage msg in messages)
                 {
-                    temp = MainData.CreateTipNode(msg);
-                    temp.Image = "pack://application:,,,/MoreFound;component/Images/Flash.ico";
-                    MainData.BalloonTips.Add(temp);
+                    tip = MainData.CreateTipNode(msg);
+                    tip.Image = "pack://application:,,,/MoreFound;component/Images/Flash.ico";
+                    MainData.BalloonTips.Add(tip);
                 }
             }
             WindowMain.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
@@ -628,18 +628,18 @@ namespace GalvoLio
             // recommendations each page gets 2; with 8 it gets 5. With 0 or 1 recommendation the
             // count is -1 or 0 and the loop does not run.
             int count = Math.Min(SimilarContentCount, MainData.DataExtention.RecommendWebPage.Count - 1);
-            int num;
+            int index;
             foreach (HttpPage page in MainData.SystemAll.Items)
             {
                 page.SimilarContent.Clear();
                 while (page.SimilarContent.Count < count)
                 {
-                    num = random.Next(MainData.DataExtention.RecommendWebPage.Count);
-                    if (!page.SimilarContent.Contains(MainData.DataExtention.RecommendWebPage[num]))
+                    index = random.Next(MainData.DataExtention.RecommendWebPage.Count);
+                    if (!page.SimilarContent.Contains(MainData.DataExtention.RecommendWebPage[index]))
                     {
-                        if (CommonMethod.UrlCompare(page.Url, MainData.DataExtention.RecommendWebPage[num].Href))
+                        if (CommonMethod.UrlCompare(page.Url, MainData.DataExtention.RecommendWebPage[index].Href))
                             continue;
-                        page.SimilarContent.Add(MainData.DataExtention.RecommendWebPage[num]);
+                        page.SimilarContent.Add(MainData.DataExtention.RecommendWebPage[index]);
                     }
                 }
             }
@@ -649,12 +649,12 @@ namespace GalvoLio
                 page.SimilarContent.Clear();
                 while (page.SimilarContent.Count < count)
                 {
-                    num = random.Next(MainData.DataExtention.RecommendKeyword.Count);
-                    if (!page.SimilarContent.Contains(MainData.DataExtention.RecommendKeyword[num]))
+                    index = random.Next(MainData.DataExtention.RecommendKeyword.Count);
+                    if (!page.SimilarContent.Contains(MainData.DataExtention.RecommendKeyword[index]))
                     {
-                        if (page.Title.Equals(MainData.DataExtention.RecommendKeyword[num].Text))
+                        if (page.Title.Equals(MainData.DataExtention.RecommendKeyword[index].Text))
                             continue;
-                        page.SimilarContent.Add(MainData.DataExtention.RecommendKeyword[num]);
+                        page.SimilarContent.Add(MainData.DataExtention.RecommendKeyword[index]);
                     }
                 }
             }
