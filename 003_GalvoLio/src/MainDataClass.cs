@@ -188,11 +188,10 @@ namespace GalvoLio
             XamDataGrid grid = sender as XamDataGrid;
             // The move itself is done after DoDragDrop returns, using the grid's current selection
             // through HttpMoveToExecute, not through a drop handler.
-            DataObject dataObject = new DataObject(DataFormats.Text.ToString(), grid.SelectedItems);
-            DependencyObject depObj = grid as DependencyObject;
+            DataObject dataObject = new DataObject(DataFormats.Text, grid.SelectedItems);
             // DoDragDrop blocks until the drop ends. IsDragging stays true for that time, so mouse
             // moves during the drag cannot start a second drag.
-            DragDrop.DoDragDrop(depObj, dataObject, DragDropEffects.Move);
+            DragDrop.DoDragDrop(grid, dataObject, DragDropEffects.Move);
             IsDragging = false;
             if (LastDragEventArgs != null)
             {
