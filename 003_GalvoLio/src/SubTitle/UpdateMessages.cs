@@ -260,9 +260,9 @@ namespace GalvoLio.SubTitle
                 item = nextItem;
             }
 
-            foreach (var item2 in todeleteItems)
+            foreach (var toDelete in todeleteItems)
             { 
-                ml.Remove(item2);
+                ml.Remove(toDelete);
             }
         }
 
