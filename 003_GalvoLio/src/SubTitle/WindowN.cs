@@ -432,7 +432,6 @@ namespace GalvoLio.SubTitle
                 else
                 {
                     HtmlNodeText ht = item.MetaData as HtmlNodeText;
-                    HttpPage sourceHttpPage = ht.Tag as HttpPage;
                     //有些更新内容会被智能代理处理到，以[开头，也会影响查看原始网页
                     //替换一下在显示于界面
                     ht.Text = ClearEnter(ht.Text);
