@@ -749,19 +749,19 @@ namespace GalvoLio.SubTitle
             {
                 // Only the newest system line and the oldest update line are kept, and both
                 // restart from the right edge at the new size.
-                TextBlock toRemove = sysCvs.Children[sysCvs.Children.Count - 1] as TextBlock;
+                TextBlock kept = sysCvs.Children[sysCvs.Children.Count - 1] as TextBlock;
                 sysCvs.Children.Clear();
                 systemUIs.Clear();
-                Canvas.SetLeft(toRemove, this.ActualWidth);
-                toRemove.FontSize = CurrentSetting.FontSize * 0.5;
-                sysCvs.Children.Add(toRemove);
-                systemUIs.Add(toRemove);   
+                Canvas.SetLeft(kept, this.ActualWidth);
+                kept.FontSize = CurrentSetting.FontSize * 0.5;
+                sysCvs.Children.Add(kept);
+                systemUIs.Add(kept);   
             }
             if (updateCvs.Children.Count != 0)
             {
-                TextBlock toRemove = updateCvs.Children[0] as TextBlock;
+                TextBlock kept = updateCvs.Children[0] as TextBlock;
                 //改变inline颜色
-                foreach (Inline inline in toRemove.Inlines)
+                foreach (Inline inline in kept.Inlines)
                 {
                     if (inline.Tag != null && inline.Tag.ToString() == "KEYWORDS")
                     {
@@ -770,10 +770,10 @@ namespace GalvoLio.SubTitle
                 }
                 updateCvs.Children.Clear();
                 updateUIs.Clear();
-                toRemove.FontSize = this.CurrentSetting.FontSize;
-                Canvas.SetLeft(toRemove, this.ActualWidth);
-                updateCvs.Children.Add(toRemove);
-                updateUIs.Add(toRemove);
+                kept.FontSize = this.CurrentSetting.FontSize;
+                Canvas.SetLeft(kept, this.ActualWidth);
+                updateCvs.Children.Add(kept);
+                updateUIs.Add(kept);
             }
         }
 
