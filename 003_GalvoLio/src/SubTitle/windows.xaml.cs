@@ -568,22 +568,22 @@ namespace GalvoLio.SubTitle
                 }
                 else
                 {
-                    HtmlNodeText obj = item.MetaData as HtmlNodeText;
-                    HttpPage page = obj.Tag as HttpPage;
+                    HtmlNodeText node = item.MetaData as HtmlNodeText;
+                    HttpPage page = node.Tag as HttpPage;
                     // Line breaks are removed and tabs become spaces so the entry stays on one
                     // line in the strip.
-                    obj.Text = ClearEnter(obj.Text);
+                    node.Text = ClearEnter(node.Text);
                    
-                    var ms=MainDataClass.MainData.KeywordTrie.MatchAll(obj.Text);
+                    var matches=MainDataClass.MainData.KeywordTrie.MatchAll(node.Text);
 
-                    foreach (var info in ms)
+                    foreach (var match in matches)
                     {
                         Run run = new Run();
                         // EndIndex is inclusive: a match from 2 to 4 yields 3 characters. Only
                         // KeyWord matches are recoloured; other match segments keep the inherited
                         // foreground.
-                        run.Text = obj.Text.Substring(info.StartIndex, info.EndIndex - info.StartIndex + 1);
-                        if (info.MatchType ==  MatchType.Keyword)
+                        run.Text = node.Text.Substring(match.StartIndex, match.EndIndex - match.StartIndex + 1);
+                        if (match.MatchType ==  MatchType.Keyword)
                         {
                             run.Foreground = ThemeProvider.CurrentTheme.KeyWordBrush;
                         }
@@ -591,9 +591,9 @@ namespace GalvoLio.SubTitle
                     }
                     // With no matches, the plain text is used. Setting Text creates a single run,
                     // so FirstInline exists for the prefix below.
-                    if (ms.Length == 0)
+                    if (matches.Length == 0)
                     {
-                        retValue.Text = obj.Text;
+                        retValue.Text = node.Text;
                     }
 
                     if (item.NeedPrefix)
@@ -608,7 +608,7 @@ namespace GalvoLio.SubTitle
                     {
                         retValue.ToolTip = page.Title;
                     }
-                    retValue.Tag = obj.Href;
+                    retValue.Tag = node.Href;
                 }
 
                 retValue.VerticalAlignment = VerticalAlignment.Center;
