@@ -653,24 +653,24 @@ namespace GalvoLio.SubTitle
 
         private void UI_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            TextBlock item = sender as TextBlock;
-            if (item == null)
+            TextBlock textBlock = sender as TextBlock;
+            if (textBlock == null)
             {
                 return;
             }
-            if (item.Tag != null && item.Tag.ToString() != "")
+            if (textBlock.Tag != null && textBlock.Tag.ToString() != "")
             {
                 // Only absolute http or https links are handed to Process.Start. Anything else is
                 // logged and ignored.
-                if (!IsWebLink(item.Tag.ToString()))
+                if (!IsWebLink(textBlock.Tag.ToString()))
                 {
-                    LoggerMgr.Instance.WriteLine(String.Format("跳向链接失败,原因:{0}", item.Tag.ToString()));
+                    LoggerMgr.Instance.WriteLine(String.Format("跳向链接失败,原因:{0}", textBlock.Tag.ToString()));
                     return;
                 }
                 try
                 {
-                    Process.Start(item.Tag.ToString());
-                    DataItem dataItem = DataItem.GetDataItem(item);
+                    Process.Start(textBlock.Tag.ToString());
+                    DataItem dataItem = DataItem.GetDataItem(textBlock);
                     // Clicking an update entry removes its link from the update list. Clicking a
                     // system message changes its ReadState instead.
                     if (!dataItem.IsSystem)
@@ -733,9 +733,9 @@ namespace GalvoLio.SubTitle
 
                         e.Handled = true;
                     }
-                    catch (Exception e2)
+                    catch (Exception ex)
                     {
-                        LoggerMgr.Instance.WriteLine(String.Format("跳向链接失败,原因:{0}", e2.ToString()));
+                        LoggerMgr.Instance.WriteLine(String.Format("跳向链接失败,原因:{0}", ex.ToString()));
                     }
                 }
             }
