@@ -252,7 +252,7 @@ namespace GalvoLio.SubTitle
                 foreach (char c in s)
                 {
                     ushort glyphIndex;
-                    glyphTypeface.CharacterToGlyphMap.TryGetValue((int)c, out glyphIndex);
+                    glyphTypeface.CharacterToGlyphMap.TryGetValue(c, out glyphIndex);
 
                     totalWidth += glyphTypeface.AdvanceWidths[glyphIndex] * CurrentSetting.FontSize;
 
@@ -324,13 +324,13 @@ namespace GalvoLio.SubTitle
                     handled = true;
                     return new IntPtr((int)HitTest.HTLEFT);
                 }
-                if (this.ActualWidth + this.Left - (double)mousePoint.X <= (double)bThickness)
+                if (this.ActualWidth + this.Left - mousePoint.X <= bThickness)
                 {
                     handled = true;
                     return new IntPtr((int)HitTest.HTRIGHT);
                 }
 
-                if (this.ActualHeight + this.Top - (double)mousePoint.Y <= bThickness)
+                if (this.ActualHeight + this.Top - mousePoint.Y <= bThickness)
                 {
                     handled = true;
                     return new IntPtr((int)HitTest.HTBOTTOM);
