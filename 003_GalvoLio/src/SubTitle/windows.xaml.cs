@@ -275,10 +275,10 @@ namespace GalvoLio.SubTitle
             if (allCvs.Children.Count > 0)
             {
                 int i = 0;
-                List<TextBlock> left = new List<TextBlock>();
+                List<TextBlock> entries = new List<TextBlock>();
                 for (i = 0; i < allCvs.Children.Count - 1; i++)
                 {
-                    left.Add(allCvs.Children[i] as TextBlock);
+                    entries.Add(allCvs.Children[i] as TextBlock);
                     TextBlock tb1 = allCvs.Children[i] as TextBlock;
                     TextBlock tb2 = allCvs.Children[i + 1] as TextBlock;
                     tb1.FontSize = CurrentSetting.FontSize;
@@ -286,11 +286,11 @@ namespace GalvoLio.SubTitle
                     Canvas.SetLeft(tb2, Canvas.GetLeft(tb1) + this.GetStringWidth(tb1.Text) + TextMargin);
                 }
                 (allCvs.Children[i] as TextBlock).FontSize = CurrentSetting.FontSize;
-                left.Add(allCvs.Children[i] as TextBlock);
+                entries.Add(allCvs.Children[i] as TextBlock);
                 allCvs.Children.Clear();
-                for (i = 0; i < left.Count; i++)
+                for (i = 0; i < entries.Count; i++)
                 {
-                    allCvs.Children.Add(left[i]);
+                    allCvs.Children.Add(entries[i]);
                 }
 
             }
