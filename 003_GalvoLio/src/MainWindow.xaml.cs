@@ -262,9 +262,9 @@ namespace GalvoLio
         {
             try
             {
-                Uri uriMuteIcon = new Uri(iconUri, UriKind.Relative);
-                System.Windows.Resources.StreamResourceInfo sriMuteIcon = System.Windows.Application.GetResourceStream(uriMuteIcon);
-                return new Icon(sriMuteIcon.Stream);
+                Uri uri = new Uri(iconUri, UriKind.Relative);
+                System.Windows.Resources.StreamResourceInfo resource = System.Windows.Application.GetResourceStream(uri);
+                return new Icon(resource.Stream);
             }
             catch
             {
@@ -640,10 +640,10 @@ namespace GalvoLio
 
         private void MoveNextExecute(object sender, ExecutedRoutedEventArgs e)
         {
-            UIElement o = System.Windows.Input.FocusManager.GetFocusedElement(this.Window) as UIElement;
-            if (o != null)
+            UIElement focusedElement = System.Windows.Input.FocusManager.GetFocusedElement(this.Window) as UIElement;
+            if (focusedElement != null)
             {
-                o.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
+                focusedElement.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
             }
         }
 
