@@ -261,13 +261,13 @@ namespace GalvoLio
             if (this.Tag != null && this.Tag is IEnumerable)
             {
                 IEnumerable collection = this.Tag as IEnumerable;
-                foreach (var e1 in collection)
+                foreach (var candidate in collection)
                 {
                     // Matching is a case-sensitive substring test, so typing "an" matches "Banana"
                     // but not "ANT". Entries equal to one already taken are skipped.
-                    if (e1.ToString().IndexOf(this.TextBoxInput.Text) >= 0 && !names.Contains(e1))
+                    if (candidate.ToString().IndexOf(this.TextBoxInput.Text) >= 0 && !names.Contains(candidate))
                     {
-                        names.Add(e1);
+                        names.Add(candidate);
                     }
                     // The check runs after adding, so the result never exceeds MaxRecordCount. A
                     // cap of zero or less still allows one entry.
