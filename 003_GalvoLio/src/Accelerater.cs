@@ -53,11 +53,11 @@ namespace GalvoLio
         /// <summary>
         /// A modifier key on its own is never stored as the main key.
         /// </summary>
-        private bool IsValidKey(Key Key)
+        private bool IsValidKey(Key key)
         {
-            if (Key == Key.LeftCtrl || Key == Key.RightCtrl
-                || Key == Key.LeftShift || Key == Key.RightShift
-                || Key == Key.LeftAlt || Key == Key.RightAlt)
+            if (key == Key.LeftCtrl || key == Key.RightCtrl
+                || key == Key.LeftShift || key == Key.RightShift
+                || key == Key.LeftAlt || key == Key.RightAlt)
             {
                 return false;
             }
